@@ -19,6 +19,7 @@ using C1.Util.Licensing;
 using System.Collections.Generic;
 using C1.Win.FlexPivot.Design;
 using C1.Win.FlexPivot.Localization;
+using VisualStyle = C1.Win.C1FlexGrid.VisualStyle;
 
 
 namespace C1.Win.FlexPivot

@@ -317,7 +317,7 @@ namespace C1.Win.FlexPivot
         /// The glyph size is measured once and cached in a static field; without visual styles a 13
         /// by 13 box is assumed.
         /// </summary>
-        private static Size GetCheckSize()
+        internal static Size GetCheckSize()
         {
             if (_chkSize.IsEmpty)
             {
@@ -340,7 +340,7 @@ namespace C1.Win.FlexPivot
             return _chkSize;
         }
 
-        private static void DrawCheckBox(Graphics g, Rectangle rc, CheckState cs)
+        internal static void DrawCheckBox(Graphics g, Rectangle rc, CheckState cs)
         {
             System.Windows.Forms.VisualStyles.CheckBoxState state;
             if (Application.RenderWithVisualStyles)

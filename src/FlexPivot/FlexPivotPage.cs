@@ -24,6 +24,8 @@ using C1.Win.FlexPivot.Design;
 
 namespace C1.Win.FlexPivot
 {
+    using C1Command = global::C1.Win.C1Command.C1Command;
+
     /// <summary>
     /// Provides an all-in-one user interface that lets users browse, analyze, report, and chart
     /// data and summaries extracted from a series of underlying table objects.

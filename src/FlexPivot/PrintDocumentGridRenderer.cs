@@ -11,7 +11,7 @@ namespace C1.Win.FlexPivot
 	// helper class for printing without using C1PrintDocument at runtime
 	internal class PrintDocumentGridRenderer
 	{
-		C1FlexGrid _flex;
+		C1.Win.C1FlexGrid.C1FlexGrid _flex;
 		PrintGridFlags _options;
 		List<int> _rowBreaks = new List<int>();
 		List<int> _colBreaks = new List<int>();
@@ -19,7 +19,7 @@ namespace C1.Win.FlexPivot
 		int _firstY;
 		double _zoom;
 
-		public PrintDocumentGridRenderer(C1FlexGrid flex)
+		public PrintDocumentGridRenderer(C1.Win.C1FlexGrid.C1FlexGrid flex)
 		{
 			_flex = flex;
 		}
