@@ -47,7 +47,7 @@ namespace FlexPivotExample
             string[] products = { "Apples", "Pears", "Plums" };
             for (int i = 0; i < 20; i++)
             {
-                table.Rows.Add(regions[i % 3], products[i * 7 % 3], new DateTime(2024, 1 + i % 4, 1 + i), 100 + 25 * (i % 5));
+                table.Rows.Add(regions[i % 3], products[i / 3 % 3], new DateTime(2024, 1 + i % 4, 1 + i), 100 + 25 * (i % 5));
             }
             return table;
         }

@@ -156,7 +156,7 @@ namespace C1.Win.FlexPivot
             string[] names = null;
             _formats.Add(null);
             _format.Items.Add(Strings.None);
-            if (Types.IsNumeric(_field.Type))
+            if (C1.PivotEngine.Internal.Types.IsNumeric(_field.Type))
             {
                 names = Strings.NumberFormats.Split('|');
                 for (int i = 0; i < s_numberFormats.Length && i < names.Length - 1; i++)

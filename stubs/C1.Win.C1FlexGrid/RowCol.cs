@@ -54,7 +54,7 @@ namespace C1.Win.C1FlexGrid
         /// <summary>Style of the scrollable cells (null until created).</summary>
         public CellStyle Style
         {
-            get { return _style; }
+            get { return StyleNew; }
             set { _style = value; Grid.InvalidateGrid(); }
         }
 
@@ -78,6 +78,11 @@ namespace C1.Win.C1FlexGrid
         internal CellStyle StyleInternal
         {
             get { return _style; }
+        }
+
+        internal CellStyle StyleFixedInternal
+        {
+            get { return _styleFixed; }
         }
     }
 
@@ -137,27 +142,13 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        internal PropertyDescriptor Property { get; private set; }
+        internal PropertyDescriptor Property { get; set; }
 
         /// <summary>Name of the column: the bound property name, "" when unbound. Never null.</summary>
         public string Name
         {
             get { return _name; }
             set { _name = value ?? string.Empty; }
-        }
-
-        public string Caption
-        {
-            get { return Grid.Rows.Fixed > 0 ? Convert.ToString(Grid[0, Index]) : string.Empty; }
-            set
-            {
-                if (Grid.Rows.Fixed > 0) Grid[0, Index] = value;
-            }
-        }
-
-        public Type DataType
-        {
-            get { return Property != null ? Property.PropertyType : typeof(object); }
         }
 
         /// <summary>Width in pixels; a negative value means the default width.</summary>

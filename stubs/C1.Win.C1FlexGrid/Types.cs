@@ -73,6 +73,12 @@ namespace C1.Win.C1FlexGrid
         /// the non-built-in styles it is based on).</summary>
         public void MergeWith(CellStyle source)
         {
+            MergeCore(source);
+            Changed();
+        }
+
+        private void MergeCore(CellStyle source)
+        {
             var chain = new List<CellStyle>();
             for (CellStyle s = source; s != null && !s.IsBuiltIn; s = s.BasedOn)
             {
@@ -87,26 +93,19 @@ namespace C1.Win.C1FlexGrid
                 if (s._wordWrap.HasValue) _wordWrap = s._wordWrap;
                 if (s._format != null) _format = s._format;
             }
-            Changed();
         }
 
-        public void Clear()
+        /// <summary>A style based on this one with the attributes of the given styles over it
+        /// (later ones win). Used for painting; raises no change.</summary>
+        internal CellStyle Compose(CellStyle first, CellStyle second)
         {
-            _backColor = _foreColor = null;
-            _font = null;
-            _textAlign = null;
-            _wordWrap = null;
-            _format = null;
-            Changed();
-        }
-
-        internal CellStyle Compose(CellStyle over)
-        {
-            CellStyle s = new CellStyle(_grid, string.Empty, this, false);
-            if (over != null)
+            if (first == null && second == null)
             {
-                s.MergeWith(over);
+                return this;
             }
+            CellStyle s = new CellStyle(_grid, string.Empty, this, false);
+            if (first != null) s.MergeCore(first);
+            if (second != null) s.MergeCore(second);
             return s;
         }
 
@@ -291,23 +290,6 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        /// <summary>Value of the top-left cell; setting it writes every cell of the range.</summary>
-        public object Data
-        {
-            get { return IsValid ? _grid[TopRow, LeftCol] : null; }
-            set
-            {
-                if (!IsValid) return;
-                for (int r = TopRow; r <= BottomRow; r++)
-                {
-                    for (int c = LeftCol; c <= RightCol; c++)
-                    {
-                        _grid.SetData(r, c, value);
-                    }
-                }
-            }
-        }
-
         internal CellRange Normalized()
         {
             return new CellRange(_grid, TopRow, LeftCol, BottomRow, RightCol);
@@ -347,17 +329,6 @@ namespace C1.Win.C1FlexGrid
             return _list.Count - 1;
         }
 
-        public int Add(int r1, int c1, int r2, int c2)
-        {
-            return Add(new CellRange(_grid, r1, c1, r2, c2));
-        }
-
-        public void RemoveAt(int index)
-        {
-            _list.RemoveAt(index);
-            _grid.InvalidateGrid();
-        }
-
         public void Clear()
         {
             _list.Clear();
@@ -372,11 +343,6 @@ namespace C1.Win.C1FlexGrid
                 if (_list[i].Contains(row, col)) return i;
             }
             return -1;
-        }
-
-        public bool Contains(int row, int col)
-        {
-            return IndexOf(row, col) >= 0;
         }
 
         public IEnumerator GetEnumerator()
@@ -462,16 +428,6 @@ namespace C1.Win.C1FlexGrid
         public HitTestTypeEnum Type { get; private set; }
 
         public Point Point { get; private set; }
-
-        public int X
-        {
-            get { return Point.X; }
-        }
-
-        public int Y
-        {
-            get { return Point.Y; }
-        }
     }
 
     public class RowColEventArgs : EventArgs
@@ -504,8 +460,6 @@ namespace C1.Win.C1FlexGrid
         public SortFlags Order { get; set; }
 
         public bool Cancel { get; set; }
-
-        public bool Handled { get; set; }
     }
 
     public delegate void SortColEventHandler(object sender, SortColEventArgs e);

@@ -196,12 +196,9 @@ namespace C1.Win.C1Chart
         internal ChartGroups(C1Chart owner)
         {
             Group0 = new ChartGroup();
-            Group1 = new ChartGroup();
         }
 
         public ChartGroup Group0 { get; private set; }
-
-        public ChartGroup Group1 { get; private set; }
     }
 
     public class ChartGroup
@@ -319,17 +316,11 @@ namespace C1.Win.C1Chart
         public PointF this[int index]
         {
             get { return _points[index]; }
-            set { _points[index] = value; }
         }
 
         public void Add(PointF point)
         {
             _points.Add(point);
-        }
-
-        public void Clear()
-        {
-            _points.Clear();
         }
 
         public IEnumerator GetEnumerator()
@@ -409,8 +400,6 @@ namespace C1.Win.C1Chart
         public ValueLabelsCollection ValueLabels { get; private set; }
 
         public TickMarksEnum TickMinor { get; set; }
-
-        public TickMarksEnum TickMajor { get; set; }
 
         public ChartGridStyle GridMajor { get; private set; }
 

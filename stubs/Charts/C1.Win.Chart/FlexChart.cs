@@ -57,8 +57,6 @@ namespace C1.Win.Chart
             set { Stroke = value.IsEmpty ? null : new SolidBrush(value); }
         }
 
-        public Brush Fill { get; set; }
-
         public float StrokeWidth { get; set; }
 
         public Font Font { get; set; }
@@ -120,8 +118,6 @@ namespace C1.Win.Chart
             }
         }
 
-        public string Title { get; set; }
-
         public ChartStyle Style { get; private set; }
     }
 
@@ -135,8 +131,6 @@ namespace C1.Win.Chart
             Style = new ChartStyle(owner);
         }
 
-        public string Content { get; set; }
-
         public ChartStyle Style { get; private set; }
     }
 
@@ -146,8 +140,6 @@ namespace C1.Win.Chart
     public class ChartTooltipSettings
     {
         public string Content { get; set; }
-
-        public bool Active { get; set; } = true;
     }
 
     /// <summary>
@@ -298,12 +290,6 @@ namespace C1.Win.Chart
         {
             Style = new ChartStyle();
             Binding = "Y";
-        }
-
-        public Series(string name)
-            : this()
-        {
-            Name = name;
         }
 
         public string Name { get; set; }
