@@ -124,10 +124,12 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Equal(1, Preview(doc).Length);
                 Assert.True(width > strip);
 
-                // the raw data, actual size, follows the grid on pages of its own
+                // the raw data follows the grid on pages of its own, 4 rows a page under the headers
+                var raw = page.RawDataGrid;
+                int height = raw.Rows[raw.Rows.Fixed + 3].Bottom + 5;
+                doc.DefaultPageSettings.Margins = new Margins(100, 100, 100, 1169 - 100 - height);
                 doc.ShowRawData = true;
-                doc.RawDataOptions = PrintGridFlags.None;
-                Assert.True(Preview(doc).Length > 2);
+                Assert.Equal(1 + 12 / 4, Preview(doc).Length);
 
                 // the chart fills the margin area, or keeps its own aspect at the top
                 doc.DefaultPageSettings.Margins = new Margins(100, 100, 100, 100);
@@ -152,6 +154,13 @@ namespace C1.Win.FlexPivot.Tests
             protected override void OnPrintPage(PrintPageEventArgs e) { Margins.Add(e.MarginBounds); base.OnPrintPage(e); }
         }
 
+        // a theme that records the control tree handed to it
+        class TreeTheme
+        {
+            public Control Root;
+            public void ApplyThemeToControlTree(Control root, Predicate<Control> filter) { Root = root; }
+        }
+
         [Fact]
         public void OptionsOkChangesTheNextPrintAndCancelDoesNot()
         {
@@ -163,6 +172,9 @@ namespace C1.Win.FlexPivot.Tests
                 {
                     dlg.Document = doc;
                     dlg.ApplyTheme(null);
+                    var theme = new TreeTheme();
+                    dlg.ApplyTheme(theme);
+                    Assert.Same(dlg, theme.Root);
                     var controls = dlg.Controls.Cast<Control>().ToList();
                     var header = (ComboBox)controls.First(c => c is ComboBox && c.Text == Strings.DefaultHeader);
                     Assert.Contains(Strings.PresetConfidential, header.Items.Cast<string>());
