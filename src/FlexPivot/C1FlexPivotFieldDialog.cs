@@ -164,16 +164,11 @@ namespace C1.Win.FlexPivot
             }
             else if (_field.Type == typeof(DateTime))
             {
-                // the .NET date patterns of the list; its other entries are labels
+                // the first 13 entries are .NET date patterns; the quarter, week and fiscal
+                // entries after them are labels no .NET pattern stands for
                 names = Strings.DateFormats.Split('|');
-                for (int i = 0; i < names.Length - 1; i++)
-                {
-                    if (names[i].IndexOf(' ') < 0 || names[i].IndexOf(',') > 0)
-                    {
-                        if (!names[i].StartsWith("Fiscal") && names[i] != "Quarter" && names[i] != "Week")
-                            AddFormat(names[i], names[i]);
-                    }
-                }
+                for (int i = 0; i < 13 && i < names.Length - 1; i++)
+                    AddFormat(names[i], names[i]);
             }
             AddFormat(names == null ? "Custom" : names[names.Length - 1], null);
             int selected = string.IsNullOrEmpty(_field.Format) ? 0 : _formats.IndexOf(_field.Format);

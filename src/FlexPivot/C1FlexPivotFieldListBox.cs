@@ -104,8 +104,11 @@ namespace C1.Win.FlexPivot
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            int index = IndexFromPoint(e.Location);
+            if (e.Button == MouseButtons.Right && index >= 0)
+                SelectedIndex = index; // the context menu acts on the item under the mouse
             base.OnMouseDown(e);
-            _dragIndex = e.Button == MouseButtons.Left ? IndexFromPoint(e.Location) : -1;
+            _dragIndex = e.Button == MouseButtons.Left ? index : -1;
             _dragStart = e.Location;
             if (ShowCheckBoxes && _dragIndex >= 0 && e.X < C1TreeView.GetCheckSize().Width + 4)
             {
@@ -139,10 +142,21 @@ namespace C1.Win.FlexPivot
             base.OnMouseUp(e);
         }
 
+        protected override void OnDragEnter(DragEventArgs e)
+        {
+            SetDropEffect(e);
+            base.OnDragEnter(e);
+        }
+
         protected override void OnDragOver(DragEventArgs e)
         {
-            e.Effect = AllowDrop && e.Data.GetDataPresent(typeof(PivotField)) ? DragDropEffects.Move : DragDropEffects.None;
+            SetDropEffect(e);
             base.OnDragOver(e);
+        }
+
+        private void SetDropEffect(DragEventArgs e)
+        {
+            e.Effect = AllowDrop && e.Data.GetDataPresent(typeof(PivotField)) ? DragDropEffects.Move : DragDropEffects.None;
         }
     }
 }

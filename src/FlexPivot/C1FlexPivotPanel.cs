@@ -302,42 +302,22 @@ namespace C1.Win.FlexPivot
                 panel == _rows ? _engine.RowFields : panel == _values ? _engine.ValueFields : null;
         }
 
-        private PivotFieldList FindArea(PivotField field)
-        {
-            foreach (PivotFieldList area in new PivotFieldList[] { _engine.FilterFields, _engine.ColumnFields, _engine.RowFields, _engine.ValueFields })
-            {
-                if (area.Contains(field))
-                    return area;
-            }
-            return null;
-        }
-
         /// <summary>
-        /// Moves a field into an area at an index, out of the area it was in (from): null as the
-        /// target removes it from that area. Dropping a field where it already stands changes nothing.
+        /// Moves a field out of the area it was in (from; null for the field list) into an area
+        /// (to; null for the field list, which removes it), before the item at index. A field
+        /// dropped where it already stands changes nothing.
         /// </summary>
         internal void MoveField(PivotField field, PivotFieldList from, PivotFieldList to, int index)
         {
-            if (to == null)
-            {
-                if (from != null)
-                    from.Remove(field);
-                return;
-            }
-            int current = to.IndexOf(field);
-            if (current >= 0)
-            {
-                index = Math.Min(index, to.Count - 1);
-                if (index != current)
-                    to.Move(current, index);
-                return;
-            }
+            int current = to == null ? -1 : to.IndexOf(field);
+            index = to == null ? 0 : Math.Max(0, Math.Min(index, to.Count));
             _engine.BeginUpdate();
             try
             {
                 if (from != null && from != to)
                     from.Remove(field);
-                to.Insert(Math.Min(Math.Max(index, 0), to.Count), field);
+                if (to != null && (current < 0 || (index != current && index != current + 1)))
+                    to.Insert(index, field);
             }
             finally
             {
@@ -345,15 +325,14 @@ namespace C1.Win.FlexPivot
             }
         }
 
-        private void List_DragDrop(object sender, DragEventArgs e)
+        internal void List_DragDrop(object sender, DragEventArgs e)
         {
             PivotField field = e.Data.GetData(typeof(PivotField)) as PivotField;
             C1FlexPivotFieldListBox list = (C1FlexPivotFieldListBox)sender;
-            if (field == null)
+            if (field == null || field.Engine != _engine)
                 return;
-            PivotFieldList to = GetArea((C1FlexPivotFieldListPanel)list.Parent);
-            PivotFieldList from = _dragSource == null ? FindArea(field) : GetArea(_dragSource);
-            MoveField(field, from, to, list.GetDropIndex(new Point(e.X, e.Y)));
+            PivotFieldList from = _dragSource == null ? null : GetArea(_dragSource);
+            MoveField(field, from != null && from.Contains(field) ? from : null, GetArea((C1FlexPivotFieldListPanel)list.Parent), list.GetDropIndex(new Point(e.X, e.Y)));
         }
 
         private C1FlexPivotFieldListPanel _dragSource;
