@@ -187,5 +187,164 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Equal(new[] { "Date", "Product", "Region" }, rows.Items.Cast<PivotField>().Select(f => f.Name));
             });
         }
+
+        // A right press on an item of an area list, then the context menu opened on the list: the
+        // enabled items' texts, after clicking the item with the text given (if any).
+        private static string Menu(C1FlexPivotPanel panel, C1FlexPivotFieldListBox list, int item, string click)
+        {
+            var menu = Get<ContextMenuStrip>(panel, "_menu");
+            Press(list, item, 60, MouseButtons.Right);
+            // WM_CONTEXTMENU from the keyboard (lParam -1): the list opens its menu, as on a right click
+            typeof(Control).GetMethod("WndProc", Private).Invoke(list, new object[] { Message.Create(list.Handle, 0x7B, list.Handle, (IntPtr)(-1)) });
+            string enabled = string.Join(",", menu.Items.OfType<ToolStripMenuItem>().Where(i => i.Enabled).Select(i => i.Text));
+            if (click != null)
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == click).PerformClick();
+            menu.Close();
+            return enabled;
+        }
+
+        [Fact]
+        public void ContextMenuMovesAndRemovesTheFieldUnderTheMouse()
+        {
+            WithPanel((panel, grid) =>
+            {
+                ShowView(panel, "Region,Product,Date", "", "Sales");
+                var rows = List(panel, "_rows");
+                rows.SelectedIndex = 2;
+                Assert.Equal("Move Down,Move to Report Filter,Move to Column Labels,Move to Values,Remove Field,Field Settings...",
+                    Menu(panel, rows, 0, "Move Down"));
+                Assert.Equal("Product,Region,Date", Names(panel.PivotEngine.RowFields));
+                Assert.Equal("Move Up,Move to Report Filter,Move to Column Labels,Move to Values,Remove Field,Field Settings...",
+                    Menu(panel, rows, 2, "Move Up"));
+                Assert.Equal("Product,Date,Region", Names(panel.PivotEngine.RowFields));
+                Menu(panel, rows, 1, "Move to Column Labels");
+                Assert.Equal("Product,Region", Names(panel.PivotEngine.RowFields));
+                Assert.Equal("Date", Names(panel.PivotEngine.ColumnFields));
+                Menu(panel, List(panel, "_columns"), 0, "Remove Field");
+                Assert.Empty(panel.PivotEngine.ColumnFields);
+                Assert.False(panel.PivotEngine.Fields["Date"].IsActive);
+                Assert.Equal("Product|Region|Sales", Cells(grid).Split('\n')[0]);
+            });
+        }
+
+        // The value list of a field dialog with the entry that has the text given unchecked.
+        private static void Uncheck(C1FlexPivotFieldDialog dialog, string text)
+        {
+            var values = Get<CheckedListBox>(dialog, "_values");
+            values.SetItemChecked(values.Items.Cast<object>().Select(Convert.ToString).ToList().IndexOf(text), false);
+        }
+
+        [Fact]
+        public void FieldSettingsOkAppliesCaptionFilterSubtotalFormatAndStyleOnce()
+        {
+            WithPanel((panel, grid) =>
+            {
+                ShowView(panel, "Region", "", "Sales");
+                int updated = 0;
+                panel.Updated += (s, e) => updated++;
+                var region = panel.PivotEngine.Fields["Region"];
+                using (var dialog = new C1FlexPivotFieldDialog(region))
+                {
+                    Get<TextBox>(dialog, "_caption").Text = "Area";
+                    Uncheck(dialog, "North");
+                    Assert.Equal(CheckState.Indeterminate, Get<CheckedListBox>(dialog, "_values").GetItemCheckState(0));
+                    dialog.Apply();
+                }
+                Assert.Equal(1, updated);
+                Assert.True(region.Filter.IsActive);
+                using (var dialog = new C1FlexPivotFieldDialog(panel.PivotEngine.Fields["Sales"]))
+                {
+                    Get<ListBox>(dialog, "_subtotal").SelectedIndex = 2;       // Average
+                    Get<ListBox>(dialog, "_format").SelectedIndex = 2;         // Currency
+                    var high = ((Array)Get<object>(dialog, "_styles")).GetValue(1);
+                    Get<ComboBox>(high, "_condition").SelectedIndex = 1;       // Absolute
+                    Get<NumericUpDown>(high, "_value").Value = 70;
+                    Get<NullableColorPicker>(high, "_backColor").Value = Color.Red;
+                    dialog.Apply();
+                }
+                Assert.Equal(2, updated);
+                var sales = panel.PivotEngine.Fields["Sales"];
+                Assert.Equal(Subtotal.Average, sales.Subtotal);
+                Assert.Equal("C2", sales.Format);
+                Assert.Equal(ConditionType.Absolute, sales.StyleHigh.ConditionType);
+                Assert.Equal(Color.Red, sales.StyleHigh.BackColor);
+                Assert.True(sales.StyleHigh.AppliesTo(75, 0, 100));
+                Assert.Equal(string.Format("Area|Sales\nEast|{0:C2}\nWest|{1:C2}\nTotal|{2:C2}", 220 / 4.0, 300 / 4.0, 520 / 8.0), Cells(grid));
+            });
+        }
+
+        [Fact]
+        public void FieldSettingsCancelChangesNothingAndOkApplies()
+        {
+            WithPanel((panel, grid) =>
+            {
+                ShowView(panel, "Region", "", "Sales");
+                var region = panel.PivotEngine.Fields["Region"];
+                string before = Cells(grid);
+                int changes = 0;
+                panel.ViewDefinitionChanged += (s, e) => changes++;
+                foreach (bool ok in new[] { false, true })
+                {
+                    var timer = new Timer { Interval = 100 };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        var dialog = Application.OpenForms.OfType<C1FlexPivotFieldDialog>().Single();
+                        Get<TextBox>(dialog, "_caption").Text = "Area";
+                        Uncheck(dialog, "East");
+                        Get<ComboBox>(dialog, "_topBottom").SelectedIndex = 1;
+                        (ok ? dialog.AcceptButton : dialog.CancelButton).PerformClick();
+                    };
+                    timer.Start();
+                    panel.ShowFieldSettings(region, null);
+                    timer.Dispose();
+                    if (!ok)
+                    {
+                        Assert.Equal(0, changes);
+                        Assert.Equal("Region", region.Caption);
+                        Assert.False(region.Filter.IsActive);
+                        Assert.Equal(before, Cells(grid));
+                    }
+                }
+                Assert.Equal(1, changes);
+                Assert.Equal("Area", region.Caption);
+                Assert.Equal(new object[] { "North", "West" }, region.Filter.ShowValues);
+                Assert.Equal(TopBottomFilterType.TopN, region.Filter.TopBottom);
+            });
+        }
+
+        [Fact]
+        public void FilterThatHidesEveryValueOrHasTooManyValues()
+        {
+            WithPanel((panel, grid) =>
+            {
+                ShowView(panel, "Region", "Product", "Sales");
+                var region = panel.PivotEngine.Fields["Region"];
+                using (var dialog = new C1FlexPivotFieldDialog(region))
+                {
+                    Uncheck(dialog, Localization.Strings.C1FlexPivotFilterEditorListValuesItems);
+                    Assert.Empty(Get<CheckedListBox>(dialog, "_values").CheckedItems);
+                    dialog.Apply();
+                }
+                Assert.Empty(region.Filter.ShowValues);
+                Assert.Equal(0, panel.PivotEngine.FilteredItemCount);
+                Assert.Equal(grid.Rows.Fixed, grid.Rows.Count - 1);
+                Assert.Equal(string.Format("Region|Total\nTotal|"), Cells(grid));
+
+                var table = new DataTable();
+                table.Columns.Add("Id", typeof(int));
+                for (int i = 0; i <= C1FlexPivotFieldDialog.MaxValues; i++)
+                    table.Rows.Add(i);
+                panel.DataSource = table;
+                var id = panel.PivotEngine.Fields["Id"];
+                using (var dialog = new C1FlexPivotFieldDialog(id))
+                {
+                    Assert.False(Get<CheckedListBox>(dialog, "_values").Enabled);
+                    Assert.Equal(string.Format(Localization.Strings.TooManyValues, C1FlexPivotFieldDialog.MaxValues), Get<Label>(dialog, "_valuesNote").Text);
+                    dialog.Apply();
+                }
+                Assert.Null(id.Filter.ShowValues);
+            });
+        }
     }
 }
