@@ -304,20 +304,21 @@ namespace C1.Win.FlexPivot
 
         /// <summary>
         /// Moves a field out of the area it was in (from; null for the field list) into an area
-        /// (to; null for the field list, which removes it), before the item at index. A field
-        /// dropped where it already stands changes nothing.
+        /// (to; null for the field list, which removes it). A field new to the area goes before the
+        /// item at index; one already there takes that item's place (dropped on itself: no change).
         /// </summary>
         internal void MoveField(PivotField field, PivotFieldList from, PivotFieldList to, int index)
         {
             int current = to == null ? -1 : to.IndexOf(field);
-            index = to == null ? 0 : Math.Max(0, Math.Min(index, to.Count));
             _engine.BeginUpdate();
             try
             {
                 if (from != null && from != to)
                     from.Remove(field);
-                if (to != null && (current < 0 || (index != current && index != current + 1)))
-                    to.Insert(index, field);
+                if (current >= 0)
+                    to.Move(current, Math.Max(0, Math.Min(index, to.Count - 1)));
+                else if (to != null)
+                    to.Insert(Math.Max(0, Math.Min(index, to.Count)), field);
             }
             finally
             {

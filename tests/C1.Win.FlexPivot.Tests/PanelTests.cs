@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Design;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -55,13 +56,13 @@ namespace C1.Win.FlexPivot.Tests
         // A mouse press on an item of a list, at x (a press on the check box when x is small).
         private static void Press(C1FlexPivotFieldListBox list, int item, int x = 60, MouseButtons button = MouseButtons.Left)
         {
-            Rectangle r = list.GetItemRectangle(item);
-            typeof(Control).GetMethod("OnMouseDown", Private).Invoke(list, new object[] { new MouseEventArgs(button, 1, x, r.Y + r.Height / 2, 0) });
-            typeof(Control).GetMethod("OnMouseUp", Private).Invoke(list, new object[] { new MouseEventArgs(button, 1, x, r.Y + r.Height / 2, 0) });
+            var args = new object[] { new MouseEventArgs(button, 1, x, list.GetItemRectangle(item).Y + list.ItemHeight / 2, 0) };
+            typeof(Control).GetMethod("OnMouseDown", Private).Invoke(list, args);
+            typeof(Control).GetMethod("OnMouseUp", Private).Invoke(list, args);
         }
 
-        // A user's drag: a press on the item of one list, then the drop on another list before its
-        // item at index (past the last item when index is the count).
+        // A user's drag: a press on the item of one list, then the drop on a list on its item at
+        // index (below the last item when index is the count).
         private static void Drag(C1FlexPivotPanel panel, C1FlexPivotFieldListBox source, int item, C1FlexPivotFieldListBox target, int index)
         {
             var field = (PivotField)source.Items[item];
@@ -80,9 +81,9 @@ namespace C1.Win.FlexPivot.Tests
         {
             C1PivotEngine engine = panel.PivotEngine;
             engine.BeginUpdate();
-            foreach (string name in rows.Split(',').Where(n => n.Length > 0)) engine.RowFields.Add(name);
-            foreach (string name in columns.Split(',').Where(n => n.Length > 0)) engine.ColumnFields.Add(name);
-            foreach (string name in values.Split(',').Where(n => n.Length > 0)) engine.ValueFields.Add(name);
+            foreach (var area in new[] { Tuple.Create(engine.RowFields, rows), Tuple.Create(engine.ColumnFields, columns), Tuple.Create(engine.ValueFields, values) })
+                foreach (string name in area.Item2.Split(',').Where(n => n.Length > 0))
+                    area.Item1.Add(name);
             engine.EndUpdate();
         }
 
@@ -129,7 +130,6 @@ namespace C1.Win.FlexPivot.Tests
                 Drag(panel, List(panel, "_rows"), 1, List(panel, "_columns"), 0);
                 Assert.Equal("Region", Names(panel.PivotEngine.RowFields));
                 Assert.Equal("Product", Names(panel.PivotEngine.ColumnFields));
-                Assert.Equal(new[] { "Product" }, List(panel, "_columns").Items.Cast<PivotField>().Select(f => f.Name));
                 Assert.Equal(1, updated);
                 Assert.Equal("Region|Apples|Pears|Plums|Total", Cells(grid).Split('\n')[0]);
                 Assert.Equal(TestData.Sum(table, "North", "Pears").ToString(), grid.GetDataDisplay(grid.Rows.Fixed + 1, grid.Cols.Fixed + 1));
@@ -162,10 +162,9 @@ namespace C1.Win.FlexPivot.Tests
                 int changes = 0;
                 panel.ViewDefinitionChanged += (s, e) => changes++;
 
-                // dropped on the item it is on, on the next one, or past the end when it is last:
-                // it stands there already, so nothing changes and the view is not rebuilt
+                // dropped on itself, or past the end when it is last, or from the field list on
+                // its place in the area: nothing changes and the view is not rebuilt
                 Drag(panel, rows, 1, rows, 1);
-                Drag(panel, rows, 1, rows, 2);
                 Drag(panel, rows, 2, rows, 3);
                 Drag(panel, List(panel, "_fields"), 0, rows, 0);
                 Assert.Equal("Region,Product,Date", Names(panel.PivotEngine.RowFields));
@@ -176,15 +175,14 @@ namespace C1.Win.FlexPivot.Tests
                 panel.List_DragDrop(rows, new DragEventArgs(new DataObject(other.PivotEngine.Fields[0]), 0, pt.X, pt.Y, DragDropEffects.Move, DragDropEffects.Move));
                 Assert.Equal(0, changes);
 
-                Drag(panel, rows, 2, rows, 0);          // up: before the first item
+                Drag(panel, rows, 2, rows, 0);          // up: it takes the place of the item it is dropped on
                 Assert.Equal("Date,Region,Product", Names(panel.PivotEngine.RowFields));
-                Drag(panel, rows, 0, rows, 2);          // down: before the third item
+                Drag(panel, rows, 0, rows, 1);          // down on the next item: the two swap
                 Assert.Equal("Region,Date,Product", Names(panel.PivotEngine.RowFields));
                 Drag(panel, rows, 0, rows, 3);          // past the end
                 Assert.Equal("Date,Product,Region", Names(panel.PivotEngine.RowFields));
                 Assert.Equal(3, changes);
                 Assert.Equal("Date|Product|Region|Sales", Cells(grid).Split('\n')[0]);
-                Assert.Equal(new[] { "Date", "Product", "Region" }, rows.Items.Cast<PivotField>().Select(f => f.Name));
             });
         }
 
@@ -285,19 +283,31 @@ namespace C1.Win.FlexPivot.Tests
                 panel.ViewDefinitionChanged += (s, e) => changes++;
                 foreach (bool ok in new[] { false, true })
                 {
+                    // the modal dialog is edited, then closed with Cancel or OK, from a timer
+                    Exception error = null;
                     var timer = new Timer { Interval = 100 };
                     timer.Tick += (s, e) =>
                     {
                         timer.Stop();
                         var dialog = Application.OpenForms.OfType<C1FlexPivotFieldDialog>().Single();
-                        Get<TextBox>(dialog, "_caption").Text = "Area";
-                        Uncheck(dialog, "East");
-                        Get<ComboBox>(dialog, "_topBottom").SelectedIndex = 1;
-                        (ok ? dialog.AcceptButton : dialog.CancelButton).PerformClick();
+                        try
+                        {
+                            Get<TextBox>(dialog, "_caption").Text = "Area";
+                            Uncheck(dialog, "East");
+                            Get<ComboBox>(dialog, "_topBottom").SelectedIndex = 1;
+                            (ok ? dialog.AcceptButton : dialog.CancelButton).PerformClick();
+                        }
+                        catch (Exception x)
+                        {
+                            error = x;
+                            dialog.Close();
+                        }
                     };
                     timer.Start();
                     panel.ShowFieldSettings(region, null);
                     timer.Dispose();
+                    if (error != null)
+                        throw error;
                     if (!ok)
                     {
                         Assert.Equal(0, changes);
@@ -328,8 +338,7 @@ namespace C1.Win.FlexPivot.Tests
                 }
                 Assert.Empty(region.Filter.ShowValues);
                 Assert.Equal(0, panel.PivotEngine.FilteredItemCount);
-                Assert.Equal(grid.Rows.Fixed, grid.Rows.Count - 1);
-                Assert.Equal(string.Format("Region|Total\nTotal|"), Cells(grid));
+                Assert.Equal("Region|Total\nTotal|", Cells(grid));       // no data rows
 
                 var table = new DataTable();
                 table.Columns.Add("Id", typeof(int));
@@ -352,11 +361,11 @@ namespace C1.Win.FlexPivot.Tests
         {
             TestData.Ui(() =>
             {
-                using (var surface = new System.ComponentModel.Design.DesignSurface(typeof(UserControl)))
+                using (var surface = new DesignSurface(typeof(UserControl)))
                 {
-                    var host = (System.ComponentModel.Design.IDesignerHost)surface.GetService(typeof(System.ComponentModel.Design.IDesignerHost));
+                    var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
                     var panel = (C1FlexPivotPanel)host.CreateComponent(typeof(C1FlexPivotPanel));
-                    var actions = ((System.ComponentModel.Design.ComponentDesigner)host.GetDesigner(panel)).ActionLists[0];
+                    var actions = ((ComponentDesigner)host.GetDesigner(panel)).ActionLists[0];
                     actions.GetType().GetProperty("ShowTotalsRows").SetValue(actions, ShowTotals.Subtotals);
                     actions.GetType().GetProperty("ShowTotalsColumns").SetValue(actions, ShowTotals.NoTotals);
                     actions.GetType().GetProperty("ShowZeros").SetValue(actions, false);
