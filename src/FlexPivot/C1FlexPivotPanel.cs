@@ -302,42 +302,23 @@ namespace C1.Win.FlexPivot
                 panel == _rows ? _engine.RowFields : panel == _values ? _engine.ValueFields : null;
         }
 
-        private PivotFieldList FindArea(PivotField field)
-        {
-            foreach (PivotFieldList area in new PivotFieldList[] { _engine.FilterFields, _engine.ColumnFields, _engine.RowFields, _engine.ValueFields })
-            {
-                if (area.Contains(field))
-                    return area;
-            }
-            return null;
-        }
-
         /// <summary>
-        /// Moves a field into an area at an index, out of the area it was in (from): null as the
-        /// target removes it from that area. Dropping a field where it already stands changes nothing.
+        /// Moves a field out of the area it was in (from; null for the field list) into an area
+        /// (to; null for the field list, which removes it). A field new to the area goes before the
+        /// item at index; one already there takes that item's place (dropped on itself: no change).
         /// </summary>
         internal void MoveField(PivotField field, PivotFieldList from, PivotFieldList to, int index)
         {
-            if (to == null)
-            {
-                if (from != null)
-                    from.Remove(field);
-                return;
-            }
-            int current = to.IndexOf(field);
-            if (current >= 0)
-            {
-                index = Math.Min(index, to.Count - 1);
-                if (index != current)
-                    to.Move(current, index);
-                return;
-            }
+            int current = to == null ? -1 : to.IndexOf(field);
             _engine.BeginUpdate();
             try
             {
                 if (from != null && from != to)
                     from.Remove(field);
-                to.Insert(Math.Min(Math.Max(index, 0), to.Count), field);
+                if (current >= 0)
+                    to.Move(current, Math.Max(0, Math.Min(index, to.Count - 1)));
+                else if (to != null)
+                    to.Insert(Math.Max(0, Math.Min(index, to.Count)), field);
             }
             finally
             {
@@ -345,15 +326,14 @@ namespace C1.Win.FlexPivot
             }
         }
 
-        private void List_DragDrop(object sender, DragEventArgs e)
+        internal void List_DragDrop(object sender, DragEventArgs e)
         {
             PivotField field = e.Data.GetData(typeof(PivotField)) as PivotField;
             C1FlexPivotFieldListBox list = (C1FlexPivotFieldListBox)sender;
-            if (field == null)
+            if (field == null || field.Engine != _engine)
                 return;
-            PivotFieldList to = GetArea((C1FlexPivotFieldListPanel)list.Parent);
-            PivotFieldList from = _dragSource == null ? FindArea(field) : GetArea(_dragSource);
-            MoveField(field, from, to, list.GetDropIndex(new Point(e.X, e.Y)));
+            PivotFieldList from = _dragSource == null ? null : GetArea(_dragSource);
+            MoveField(field, from != null && from.Contains(field) ? from : null, GetArea((C1FlexPivotFieldListPanel)list.Parent), list.GetDropIndex(new Point(e.X, e.Y)));
         }
 
         private C1FlexPivotFieldListPanel _dragSource;
