@@ -12,7 +12,7 @@ namespace C1.Win.FlexPivot
     /// The outer row-field levels of a hierarchical category axis. The axis itself labels each
     /// point with the innermost row-field value; level 0 groups the points by the next field out,
     /// level 1 by the one beyond, and so on. The points are the pivot's non-total rows, as many as
-    /// the axis has labels.
+    /// the axis has labels; a bar chart lists them bottom-up, so its ranges are mirrored.
     /// </summary>
     internal class AxisGroupProvider : IAxisGroupProvider
     {
@@ -62,6 +62,15 @@ namespace C1.Win.FlexPivot
                     ranges.Add(new AxisGroup(key.GetFormattedValue(field), index, index));
                 last = path;
                 index++;
+            }
+            if (_chart != null && _chart.ChartType == C1.Chart.ChartType.Bar)
+            {
+                foreach (AxisGroup group in ranges)
+                {
+                    int start = group.Start;
+                    group.Start = index - 1 - group.End;
+                    group.End = index - 1 - start;
+                }
             }
             return ranges;
         }

@@ -857,6 +857,10 @@ namespace C1.Win.FlexPivot
                     }
                 }
 
+                if (barChart)
+                {
+                    list.Reverse();
+                }
                 xAxis.DataSource = list;
                 xAxis.GroupProvider = new AxisGroupProvider(eng, xAxis.Chart as C1.Win.Chart.FlexChart, xAxis);
                 xAxis.GroupSeparator = barChart ? C1.Chart.AxisGroupSeparator.Vertical : C1.Chart.AxisGroupSeparator.Horizontal;

@@ -304,7 +304,11 @@ namespace C1.Win.Chart
 
         public ChartStyle Style { get; private set; }
 
-        internal PlotSeries ToPlotSeries()
+        /// <summary>
+        /// Reads the points; on a category axis (one with labels) item i sits at label i,
+        /// otherwise at its BindingX value.
+        /// </summary>
+        internal PlotSeries ToPlotSeries(bool byIndex)
         {
             var ps = new PlotSeries { Name = Name, Group = LegendGroup, StrokeWidth = Math.Max(1.5f, Style.StrokeWidth) };
             var items = DataSource as IEnumerable;
@@ -315,7 +319,7 @@ namespace C1.Win.Chart
             int i = 0;
             foreach (var item in items)
             {
-                ps.X.Add(string.IsNullOrEmpty(BindingX) ? i : ChartPainter.ToDouble(ChartPainter.GetValue(item, BindingX)));
+                ps.X.Add(byIndex || string.IsNullOrEmpty(BindingX) ? i : ChartPainter.ToDouble(ChartPainter.GetValue(item, BindingX)));
                 ps.Y.Add(ChartPainter.ToDouble(string.IsNullOrEmpty(Binding) ? item : ChartPainter.GetValue(item, Binding)));
                 i++;
             }
@@ -622,9 +626,10 @@ namespace C1.Win.Chart
             m.Stacked = _stacking == Stacking.Stacked;
             m.Category = (bar ? AxisY : AxisX).ToPlotAxis(m.Fore);
             m.Value = (bar ? AxisX : AxisY).ToPlotAxis(m.Fore);
+            bool byIndex = (bar ? AxisY : AxisX).DataSource is IEnumerable;
             foreach (var s in Series)
             {
-                m.Series.Add(s.ToPlotSeries());
+                m.Series.Add(s.ToPlotSeries(byIndex));
             }
             return m;
         }
