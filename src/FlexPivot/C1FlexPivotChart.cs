@@ -91,9 +91,7 @@ namespace C1.Win.FlexPivot
                 _chartTitle = value;
                 if (Header != null)
                 {
-                    // This assumes DataSource is set whenever ChartTitle is set to null; otherwise
-                    // the fallback would throw.
-                    Header.Text = _chartTitle ?? DataSource.PivotEngine.GetViewTitle();
+                    Header.Text = _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
                 }
             }
         }

@@ -87,9 +87,7 @@ namespace C1.Win.FlexPivot
                 _chartTitle = value;
                 if (_chart.Header != null)
                 {
-                    // This throws if DataSource is null when no title is given and the header
-                    // exists.
-                    _chart.Header.Content = _chartTitle ?? DataSource.PivotEngine.GetViewTitle();
+                    _chart.Header.Content = _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
                 }
             }
         }
@@ -367,11 +365,11 @@ namespace C1.Win.FlexPivot
         {
             get
             {
-                // Callers always get the chart that is currently displayed. For Pie this returns
-                // null until the pie has been built at least once.
+                // Callers always get the chart that is currently displayed. For Pie the pie is
+                // created here if it has not been built yet.
                 if (ChartType == ChartType.Pie)
                 {
-                    return _pieChart;
+                    return _pieChart ?? (_pieChart = new FlexPie { Dock = DockStyle.Fill });
                 }
                 else
                 {
@@ -622,9 +620,8 @@ namespace C1.Win.FlexPivot
         /// <param name="xr">XmlReader object.</param>
         public void ReadXml(System.Xml.XmlReader xr)
         {
-            // This flag suppresses a rebuild after each of the six property sets. No rebuild
-            // happens when the read ends, because the next pivot Updated event or an Update call
-            // performs it.
+            // This flag suppresses a rebuild after each of the six property sets; one rebuild
+            // follows when the read ends.
             _isPivotUpdating = true;
             // The loop scans forward to the first C1FlexPivotChart element. It stops there, at the
             // element's end tag, or at the end of input. Attributes that are missing fall back to
@@ -647,6 +644,7 @@ namespace C1.Win.FlexPivot
                 }
             }
             _isPivotUpdating = false;
+            UpdateChart();
         }
 
         #endregion
@@ -1136,6 +1134,7 @@ namespace C1.Win.FlexPivot
         private void BuildPieChart()
         {
             _dirty = false;
+            _pieChart.DataSource = null;
             if (_flexPivotPanel == null
                 || _flexPivotPanel.PivotEngine.PivotTable == null)
             {
