@@ -85,9 +85,9 @@ namespace C1.Win.FlexPivot
             set
             {
                 _chartTitle = value;
-                if (_chart.Header != null)
+                if (Chart.Header != null)
                 {
-                    _chart.Header.Content = _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
+                    Chart.Header.Content = !ShowTitle ? null : _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
                 }
             }
         }

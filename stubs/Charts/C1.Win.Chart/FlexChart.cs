@@ -472,21 +472,20 @@ namespace C1.Win.Chart
         /// </summary>
         public void SaveImage(int width, int height)
         {
-            using (var bmp = new Bitmap(Math.Max(1, width), Math.Max(1, height)))
+            // the clipboard may read the bitmap later, so it is not disposed here
+            var bmp = new Bitmap(Math.Max(1, width), Math.Max(1, height));
+            using (var g = Graphics.FromImage(bmp))
             {
-                using (var g = Graphics.FromImage(bmp))
-                {
-                    g.Clear(BackColor.A == 255 ? BackColor : Color.White);
-                    DrawChart(g, Point.Empty, bmp.Size);
-                }
-                try
-                {
-                    Clipboard.SetImage(bmp);
-                }
-                catch (ExternalException)
-                {
-                    // the clipboard is busy: nothing is copied
-                }
+                g.Clear(BackColor.A == 255 ? BackColor : Color.White);
+                DrawChart(g, Point.Empty, bmp.Size);
+            }
+            try
+            {
+                Clipboard.SetImage(bmp);
+            }
+            catch (ExternalException)
+            {
+                // the clipboard is busy: nothing is copied
             }
         }
 
