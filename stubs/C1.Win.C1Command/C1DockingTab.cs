@@ -14,9 +14,11 @@ namespace C1.Win.C1Command
 
         public TabStyleEnum TabStyle { get; set; }
 
-        /// <summary>Accepts any theme object (or null); there is nothing to restyle.</summary>
+        /// <summary>Colours the tabs and their pages from a theme object; null resets them.</summary>
         public void ThemeChanged(object theme)
         {
+            C1.Win.Themes.Theme.ApplyToStandIn(this, theme);
+            foreach (TabPage page in TabPages) C1.Win.Themes.Theme.ApplyToStandIn(page, theme);
         }
 
         public void BeginInit()

@@ -48,9 +48,10 @@ namespace C1.Win.C1Command
 
         public VisualStyle VisualStyleBase { get; set; }
 
-        /// <summary>Accepts any theme object (or null); there is nothing to restyle.</summary>
+        /// <summary>Colours the toolbar from a theme object; null resets it.</summary>
         public void ThemeChanged(object theme)
         {
+            C1.Win.Themes.Theme.ApplyToStandIn(this, theme);
         }
 
         private void Rebuild()

@@ -141,10 +141,11 @@ namespace C1.Win.C1Chart
         }
 
         /// <summary>
-        /// Applies a theme. This plain chart keeps its own colours.
+        /// Applies a theme object to the control's colours and font; null resets them.
         /// </summary>
         public void ThemeChanged(object theme)
         {
+            C1.Win.Themes.Theme.ApplyToStandIn(this, theme);
             Invalidate();
         }
 
