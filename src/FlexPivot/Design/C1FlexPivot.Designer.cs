@@ -72,11 +72,11 @@ namespace C1.Win.FlexPivot.Design
             {
                 get
                 {
-                    return (C1.PivotEngine.ShowTotals)GetProperty("ShowTotalsRows");
+                    return (C1.PivotEngine.ShowTotals)GetProperty("ShowTotalsForRows");
                 }
                 set
                 {
-                    SetProperty("ShowTotalsRows", value);
+                    SetProperty("ShowTotalsForRows", value);
                 }
             }
 
@@ -84,11 +84,11 @@ namespace C1.Win.FlexPivot.Design
             {
                 get
                 {
-                    return (C1.PivotEngine.ShowTotals)GetProperty("ShowTotalsColumns");
+                    return (C1.PivotEngine.ShowTotals)GetProperty("ShowTotalsForColumns");
                 }
                 set
                 {
-                    SetProperty("ShowTotalsColumns", value);
+                    SetProperty("ShowTotalsForColumns", value);
                 }
             }
             public bool ShowZeros

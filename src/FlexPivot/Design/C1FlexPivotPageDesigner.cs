@@ -108,11 +108,11 @@ namespace C1.Win.FlexPivot.Design
 			{
 				get
 				{
-					return (ShowTotals)GetProperty("ShowTotalsRows");
+					return (ShowTotals)GetProperty("ShowTotalsForRows");
 				}
 				set
 				{
-					SetProperty("ShowTotalsRows", value);
+					SetProperty("ShowTotalsForRows", value);
 				}
 			}
 
@@ -120,11 +120,11 @@ namespace C1.Win.FlexPivot.Design
 			{
 				get
 				{
-					return (ShowTotals)GetProperty("ShowTotalsColumns");
+					return (ShowTotals)GetProperty("ShowTotalsForColumns");
 				}
 				set
 				{
-					SetProperty("ShowTotalsColumns", value);
+					SetProperty("ShowTotalsForColumns", value);
 				}
 			}
 
