@@ -218,5 +218,156 @@ namespace C1.Win.FlexPivot.Tests
                 }
             });
         }
+
+        /// <summary>Translations held in a dictionary.</summary>
+        class Translations : ResourceManager
+        {
+            readonly Dictionary<string, string> _texts;
+            public Translations(Dictionary<string, string> texts) { _texts = texts; }
+            public override string GetString(string name, CultureInfo culture) { string t; return _texts.TryGetValue(name, out t) ? t : null; }
+        }
+
+        static IEnumerable<ToolStripItem> Items(ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                yield return item;
+                if (item is ToolStripDropDownItem)
+                    foreach (var sub in Items(((ToolStripDropDownItem)item).DropDownItems)) yield return sub;
+            }
+        }
+
+        static IEnumerable<Control> Controls(Control root)
+        {
+            foreach (Control c in root.Controls)
+            {
+                yield return c;
+                foreach (var sub in Controls(c)) yield return sub;
+            }
+        }
+
+        // the texts of a page's toolbar items and their menus (opened once, as a user would)
+        static string[] ToolbarTexts(Control page)
+        {
+            foreach (var item in Controls(page).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripDropDownItem>()))
+            {
+                item.ShowDropDown();
+                item.HideDropDown();
+            }
+            return Controls(page).OfType<ToolStrip>().SelectMany(t => Items(t.Items)).Select(i => i.Text).ToArray();
+        }
+
+        static string Description(Type type, string property)
+        {
+            return type.GetProperty(property).GetCustomAttribute<C1DescriptionAttribute>().Description;
+        }
+
+        [Fact]
+        public void TranslationReachesToolbarAndMenuTexts()
+        {
+            TestData.Ui(() =>
+            {
+                Strings.ResourceManager = new Translations(new Dictionary<string, string>
+                {
+                    { "Forms.C1FlexPivotPage._cmdOpen.Text", "Ansicht laden" },
+                    { "Forms.C1FlexPivotPage._cmChartType.Text", "Diagrammtyp" },
+                    { "ChartTypes", "Balken|Saeulen|Flaeche|Linie|Punkte|Torte" },
+                    { "C1FlexPivotPage.ShowZeros", "Nullen zeigen" },
+                    { "About", "Ueber {0}" },
+                });
+                try
+                {
+                    foreach (Control page in new Control[] { new FlexPivotPage(), new C1FlexPivotPage() })
+                    {
+                        string[] texts = ToolbarTexts(page);
+                        Assert.Contains("Ansicht laden", texts);
+                        Assert.Contains("Diagrammtyp", texts);
+                        Assert.Contains("Torte", texts);
+                        Assert.DoesNotContain("Pie", texts);
+                        Assert.Equal("Nullen zeigen", Description(page.GetType(), "ShowZeros"));
+                        page.Dispose();
+                    }
+                    // the designers' strings have their own resource manager
+                    Assert.Equal("About {0}...", DesignStrings.About);
+                    DesignStrings.ResourceManager = Strings.ResourceManager;
+                    Assert.Equal("Ueber {0}", DesignStrings.About);
+                }
+                finally
+                {
+                    Strings.ResourceManager = null;
+                    DesignStrings.ResourceManager = null;
+                }
+            });
+        }
+
+        [Fact]
+        public void KeyWithNoTranslationKeepsTheDefaultText()
+        {
+            TestData.Ui(() =>
+            {
+                string[] defaults;
+                using (var page = new FlexPivotPage())
+                    defaults = ToolbarTexts(page);
+                Assert.Contains("Pie", defaults);
+                // a manager without the keys, and one whose resources do not exist
+                foreach (ResourceManager rm in new[] { new Translations(new Dictionary<string, string> { { "Unused", "x" } }),
+                    new ResourceManager("No.Such.Strings", typeof(ThemeDesignTests).Assembly) })
+                {
+                    Strings.ResourceManager = rm;
+                    try
+                    {
+                        using (var page = new FlexPivotPage())
+                            Assert.Equal(defaults, ToolbarTexts(page));
+                        Assert.Equal("Whether to display zero values or leave the cells empty.", Description(typeof(FlexPivotPage), "ShowZeros"));
+                        Assert.Equal("Copy", Strings.Copy);
+                    }
+                    finally
+                    {
+                        Strings.ResourceManager = null;
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void AboutBoxOpensForEachComponentWhileTheLicenceIsRefused()
+        {
+            TestData.Ui(() =>
+            {
+                var titles = new List<string>();
+                var expected = new List<string>();
+                using (var timer = new Timer { Interval = 50 })
+                using (var surface = new DesignSurface(typeof(UserControl)))
+                {
+                    // the about box is modal: it is closed as soon as it shows
+                    timer.Tick += (s, e) =>
+                    {
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Text.StartsWith("About ")).ToArray())
+                        {
+                            titles.Add(f.Text);
+                            f.Close();
+                        }
+                    };
+                    timer.Start();
+                    var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+                    foreach (Type type in new[] { typeof(FlexPivotPage), typeof(C1FlexPivotPage), typeof(C1FlexPivotPanel), typeof(C1FlexPivotGrid),
+                        typeof(FlexPivotChart), typeof(C1FlexPivotChart), typeof(C1FlexPivotPrintDocument) })
+                    {
+                        var component = host.CreateComponent(type);
+                        Assert.False(ProviderInfo.Validate(type, component));
+                        type.GetMethod("ShowAboutBox").Invoke(component, null);
+                        // the designer's About verb, and its smart-tag item where it has one
+                        var designer = (ComponentDesigner)host.GetDesigner(component);
+                        designer.Verbs[0].Invoke();
+                        var list = designer.ActionLists.Count == 0 ? null : designer.ActionLists[0];
+                        var items = list == null ? new DesignerActionMethodItem[0] : list.GetSortedActionItems().OfType<DesignerActionMethodItem>().ToArray();
+                        foreach (var item in items) // (Mono's DesignerActionMethodItem.Invoke is not implemented)
+                            list.GetType().GetMethod(item.MemberName, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, null);
+                        expected.AddRange(Enumerable.Repeat("About " + type.Name, 2 + items.Length));
+                    }
+                }
+                Assert.Equal(expected, titles);
+            });
+        }
     }
 }
