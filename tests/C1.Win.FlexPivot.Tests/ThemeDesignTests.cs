@@ -18,22 +18,23 @@ using Xunit;
 
 namespace C1.Win.FlexPivot.Tests
 {
-    /// <summary>
-    /// Themes, designers, localization and about boxes (issue 8).
-    /// </summary>
+    // themes, designers, localization and about boxes
     public class ThemeDesignTests
     {
         const string SubBack = @"C1FlexGrid\Styles\Subtotal1\Background", SubFore = @"C1FlexGrid\Styles\Subtotal1\ForeColor";
         static readonly Color Dark = Color.FromArgb(30, 30, 36), Light = Color.FromArgb(230, 230, 160), TotalBack = Color.FromArgb(90, 20, 20);
 
-        static FlexPivotPage NewPage()
+        // a page of either kind showing Sales by Region
+        static Control NewPage(Type type)
         {
-            var page = new FlexPivotPage { Size = new Size(900, 600) };
-            page.DataSource = TestData.Sales();
-            page.PivotEngine.BeginUpdate();
-            page.PivotEngine.RowFields.Add("Region");
-            page.PivotEngine.ValueFields.Add("Sales");
-            page.PivotEngine.EndUpdate();
+            var page = (Control)Activator.CreateInstance(type);
+            page.Size = new Size(900, 600);
+            var panel = Controls(page).OfType<C1FlexPivotPanel>().Single();
+            panel.DataSource = TestData.Sales();
+            panel.PivotEngine.BeginUpdate();
+            panel.PivotEngine.RowFields.Add("Region");
+            panel.PivotEngine.ValueFields.Add("Sales");
+            panel.PivotEngine.EndUpdate();
             return page;
         }
 
@@ -50,16 +51,26 @@ namespace C1.Win.FlexPivot.Tests
             TestData.Ui(() =>
             {
                 var font = new Font(FontFamily.GenericSansSerif, 11f, FontStyle.Bold);
-                using (var page = NewPage())
+                var image = new Bitmap(8, 8);
+                foreach (Type type in new[] { typeof(FlexPivotPage), typeof(C1FlexPivotPage) })
+                using (var page = NewPage(type))
                 {
-                    var grid = page.FlexPivotGrid;
-                    Color defaultBack = page.BackColor, defaultTotal = TotalPixel(grid);
+                    var theming = (IC1ThemeControl)page;
+                    var grid = Controls(page).OfType<C1FlexPivotGrid>().Single();
+                    // (read as a Control: Mono's ToolStrip hides BackColor with a colour of its own)
+                    Control status = Controls(page).OfType<StatusStrip>().Single();
+                    Color defaultBack = page.BackColor, defaultStatus = status.BackColor, defaultTotal = TotalPixel(grid);
                     Font defaultFont = page.Font;
-                    page.ThemeChanged(new Theme { { Theme.BackColorPath, Dark }, { Theme.ForeColorPath, Light }, { Theme.FontPath, font },
+                    theming.ThemeChanged(new Theme { { Theme.BackColorPath, Dark }, { Theme.ForeColorPath, Light }, { Theme.FontPath, font },
+                        { @"WinForms\Containers\BackgroundImage", image }, { @"WinForms\Containers\BackgroundImageLayout", ImageLayout.Center },
                         { SubBack, TotalBack }, { SubFore, Color.Orange } });
                     Assert.Equal(Dark, page.BackColor);
                     Assert.Equal(Light, page.ForeColor);
                     Assert.Equal(font, page.Font);
+                    Assert.Same(image, page.BackgroundImage);
+                    Assert.Equal(ImageLayout.Center, page.BackgroundImageLayout);
+                    Assert.Equal(Dark, status.BackColor);
+                    Assert.Equal(Dark, Controls(page).OfType<C1FlexPivotPanel>().Single().BackColor);
                     Assert.Equal(Dark, grid.BackColor);
                     Assert.Equal(TotalBack.ToArgb(), grid.SubtotalBackground.ToArgb());
                     Assert.Equal(Color.Orange, grid.SubtotalForeground);
@@ -67,15 +78,17 @@ namespace C1.Win.FlexPivot.Tests
 
                     // a colour the caller set survives the next theme; the theme's own colour follows it
                     grid.SubtotalForeground = Color.Lime;
-                    page.ThemeChanged(new Theme { { Theme.BackColorPath, Color.Navy }, { SubBack, "ThemeSolidBrush;FF102030" }, { SubFore, Color.Red } });
+                    theming.ThemeChanged(new Theme { { Theme.BackColorPath, Color.Navy }, { SubBack, "ThemeSolidBrush;FF102030" }, { SubFore, Color.Red } });
                     Assert.Equal(Color.Navy, page.BackColor);
+                    Assert.Null(page.BackgroundImage);
                     Assert.Equal(Color.FromArgb(16, 32, 48).ToArgb(), grid.SubtotalBackground.ToArgb());
                     Assert.Equal(Color.Lime, grid.SubtotalForeground);
                     Assert.Equal(defaultFont, page.Font);
 
-                    page.ThemeChanged(null);
+                    theming.ThemeChanged(null);
                     Assert.Equal(defaultBack, page.BackColor);
-                    Assert.NotEqual(Color.Navy, grid.BackColor);
+                    Assert.Equal(defaultStatus, status.BackColor);
+                    Assert.Equal(ImageLayout.None, page.BackgroundImageLayout);
                     Assert.Equal(Color.Empty, grid.SubtotalBackground);
                     Assert.Equal(Color.Lime, grid.SubtotalForeground);
                     Assert.Equal(defaultTotal, TotalPixel(grid));
@@ -103,7 +116,7 @@ namespace C1.Win.FlexPivot.Tests
             });
         }
 
-        /// <summary>A theme type with only some of the methods the proxy looks for.</summary>
+        // a theme type with only some of the methods the proxy looks for
         class PartialTheme
         {
             public bool HasValue(string path) { return path.EndsWith("Color"); }
@@ -115,7 +128,7 @@ namespace C1.Win.FlexPivot.Tests
         {
             TestData.Ui(() =>
             {
-                using (var page = NewPage())
+                using (var page = (FlexPivotPage)NewPage(typeof(FlexPivotPage)))
                 {
                     page.ThemeChanged(new PartialTheme());
                     Assert.Equal(Dark, page.BackColor);
@@ -219,7 +232,7 @@ namespace C1.Win.FlexPivot.Tests
             });
         }
 
-        /// <summary>Translations held in a dictionary.</summary>
+        // translations held in a dictionary
         class Translations : ResourceManager
         {
             readonly Dictionary<string, string> _texts;
