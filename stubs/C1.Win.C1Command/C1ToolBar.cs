@@ -64,6 +64,11 @@ namespace C1.Win.C1Command
         {
             if (disposing)
             {
+                // Mono: a strip disposed under an open drop-down takes the next form down with it
+                foreach (ToolStripDropDownItem item in Items.OfType<ToolStripDropDownItem>())
+                {
+                    item.HideDropDown();
+                }
                 CommandItems.Clear(Items);
             }
             base.Dispose(disposing);
