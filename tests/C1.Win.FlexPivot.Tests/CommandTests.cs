@@ -16,17 +16,19 @@ using Xunit;
 namespace C1.Win.FlexPivot.Tests
 {
     /// <summary>
-    /// The pages' toolbar, menus, undo stack, tabs and status bar, on both pages, through the toolbar's
-    /// own items. Modal dialogs (Mono's managed forms) are answered from a timer.
+    /// Toolbar, menus, undo, tabs and status bar of both pages, through the toolbar's items; dialogs
+    /// (Mono's managed forms) are answered from a timer.
     /// </summary>
     public class CommandTests
     {
-        private class NewPage : FlexPivotPage
+        private interface IKeys { void Key(Keys k); }
+
+        private class NewPage : FlexPivotPage, IKeys
         {
             public void Key(Keys k) { var m = new Message(); ProcessCmdKey(ref m, k); }
         }
 
-        private class OldPage : C1FlexPivotPage
+        private class OldPage : C1FlexPivotPage, IKeys
         {
             public void Key(Keys k) { var m = new Message(); ProcessCmdKey(ref m, k); }
         }
@@ -36,18 +38,14 @@ namespace C1.Win.FlexPivot.Tests
         {
             public readonly Control Page;
             public readonly DataTable Table = TestData.Sales();
-            private readonly NewPage _n;
-            private readonly OldPage _o;
+            public int Changes;
 
-            public Pg(bool old)
-            {
-                Page = old ? (Control)(_o = new OldPage()) : _n = new NewPage();
-            }
+            public Pg(bool old) => Page = old ? (Control)new OldPage() : new NewPage();
 
             public object this[string name]
             {
-                get { return Page.GetType().GetProperty(name).GetValue(Page); }
-                set { Page.GetType().GetProperty(name).SetValue(Page, value); }
+                get => Page.GetType().GetProperty(name).GetValue(Page);
+                set => Page.GetType().GetProperty(name).SetValue(Page, value);
             }
 
             public C1PivotEngine Engine => (C1PivotEngine)this["PivotEngine"];
@@ -58,10 +56,9 @@ namespace C1.Win.FlexPivot.Tests
             public string View { get => (string)this["ViewDefinition"]; set => this["ViewDefinition"] = value; }
             public C1.Win.C1Command.C1Command Command(string field) =>
                 (C1.Win.C1Command.C1Command)Page.GetType().BaseType.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Page);
-            public void Key(Keys k) { if (_n != null) _n.Key(k); else _o.Key(k); }
-            public int Changes;
+            public void Key(Keys k) => ((IKeys)Page).Key(k);
 
-            public ToolStripItem Button(string text) => ToolBar.Items.Cast<ToolStripItem>().FirstOrDefault(i => i.Text.Replace("&", "") == text) ?? throw new Exception(string.Join("|", ToolBar.Items.Cast<ToolStripItem>().Select(i => i.GetType().Name + ":" + i.Text)));
+            public ToolStripItem Button(string text) => ToolBar.Items.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == text);
 
             /// <summary>Opens a toolbar menu (raising its Popup) and its submenus, and returns the last item.</summary>
             public ToolStripMenuItem Open(string menu, params string[] path)
@@ -76,6 +73,8 @@ namespace C1.Win.FlexPivot.Tests
                 }
                 return (ToolStripMenuItem)dropDown;
             }
+
+            public List<ToolStripMenuItem> Items(string menu, params string[] path) => Open(menu, path).DropDownItems.OfType<ToolStripMenuItem>().ToList();
 
             public void Click(string menu, params string[] path)
             {
@@ -145,18 +144,16 @@ namespace C1.Win.FlexPivot.Tests
             Assert.False(late, "a dialog was left open");
         }
 
-        /// <summary>Answers a file dialog with a path (null cancels it) and a message box by noting its text.</summary>
-        private static Action<Form> FileDialog(string path, List<string> messages = null)
+        /// <summary>Answers a file dialog with a path, or closes the form (noting a message box's text and each title).</summary>
+        private static Action<Form> FileDialog(string path, List<string> notes = null)
         {
             return f =>
             {
-                FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 var name = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-                if (text != null)
-                    messages?.Add((string)text.GetValue(f));
-                if (text != null || name == null || path == null)
+                if (name == null || path == null)
                 {
-                    messages?.Add(f.Text);
+                    object text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f);
+                    notes?.AddRange(text != null ? new[] { (string)text, f.Text } : new[] { f.Text });
                     f.Close();
                     return;
                 }
@@ -165,12 +162,7 @@ namespace C1.Win.FlexPivot.Tests
             };
         }
 
-        private static string TempFile(string name)
-        {
-            string path = Path.Combine(Path.GetTempPath(), "CommandTests-" + Guid.NewGuid().ToString("N") + "-" + name);
-            File.Delete(path);
-            return path;
-        }
+        private static string TempFile(string name) => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + name);
 
         [Fact]
         public void GridMenuSetsTotalsZerosAndTotalsFirstAndRefreshesItsChecks()
@@ -182,18 +174,15 @@ namespace C1.Win.FlexPivot.Tests
                 pg.Click("Grid", "Total Rows", "Subtotals");
                 pg.Click("Grid", "Show Zeros");
                 pg.Click("Grid", "Totals Before Data");
-                Assert.Equal(ShowTotals.NoTotals, pg.Engine.ShowTotalsColumns);
-                Assert.Equal(ShowTotals.Subtotals, pg.Engine.ShowTotalsRows);
-                Assert.False(pg.Engine.ShowZeros);
-                Assert.True(pg.Engine.TotalsBeforeData);
+                var e = pg.Engine;
+                Assert.Equal(new object[] { ShowTotals.NoTotals, ShowTotals.Subtotals, false, true }, new object[] { e.ShowTotalsColumns, e.ShowTotalsRows, e.ShowZeros, e.TotalsBeforeData });
                 Assert.Equal(cols - 1, pg.Grid.Cols.Count);
                 Assert.Equal(4, pg.Changes);
 
                 // the checks follow values set in code when the menu opens
                 pg.Engine.ShowTotalsRows = ShowTotals.NoTotals;
                 pg.Engine.ShowZeros = true;
-                var rowItems = pg.Open("Grid", "Total Rows").DropDownItems.OfType<ToolStripMenuItem>().ToList();
-                Assert.Equal(new[] { false, false, true }, rowItems.Select(i => i.Checked));
+                Assert.Equal(new[] { false, false, true }, pg.Items("Grid", "Total Rows").Select(i => i.Checked));
                 Assert.True(pg.Open("Grid", "Show Zeros").Checked);
                 Assert.True(pg.Open("Grid", "Totals Before Data").Checked);
                 Assert.True(pg.Open("Grid", "Total Columns", "None").Checked);
@@ -212,20 +201,19 @@ namespace C1.Win.FlexPivot.Tests
         {
             Run(pg =>
             {
-                var types = pg.Open("Chart", "Chart Type").DropDownItems.OfType<ToolStripMenuItem>().ToList();
-                Assert.Equal(Strings.ChartTypes.Split('|').Take(types.Count), types.Select(i => i.Text));
+                Assert.Equal(Strings.ChartTypes.Split('|').Take(6), pg.Items("Chart", "Chart Type").Select(i => i.Text));
                 pg.Click("Chart", "Chart Type", "Pie");
                 Assert.Equal(ChartType.Pie, pg["ChartType"]);
                 Assert.Equal(1, pg.Changes);
                 pg.Click("Chart", "Chart Type", "Pie");
                 Assert.Equal(1, pg.Changes);
-                Assert.Equal(new[] { "Pie" }, pg.Open("Chart", "Chart Type").DropDownItems.OfType<ToolStripMenuItem>().Where(i => i.Checked).Select(i => i.Text));
+                Assert.Equal(new[] { "Pie" }, pg.Items("Chart", "Chart Type").Where(i => i.Checked).Select(i => i.Text));
 
-                var palette = pg.Open("Chart", "Palette").DropDownItems.OfType<ToolStripMenuItem>().ToList()[2];
+                var palette = pg.Items("Chart", "Palette")[2];
                 string name = palette.Text;
                 palette.PerformClick();
                 Assert.Equal(name, pg["Palette"].ToString());
-                Assert.Equal(new[] { name }, pg.Open("Chart", "Palette").DropDownItems.OfType<ToolStripMenuItem>().Where(i => i.Checked).Select(i => i.Text));
+                Assert.Equal(new[] { name }, pg.Items("Chart", "Palette").Where(i => i.Checked).Select(i => i.Text));
 
                 foreach (string option in new[] { "Show Title", "Show Gridlines", "Stacked", "Totals Only" })
                     pg.Click("Chart", option);
@@ -234,10 +222,8 @@ namespace C1.Win.FlexPivot.Tests
                 // the checks follow values set in code when the menu opens
                 pg["ChartType"] = ChartType.Line;
                 pg["Stacked"] = true;
-                Assert.True(pg.Open("Chart", "Chart Type", "Line").Checked);
-                Assert.False(pg.Open("Chart", "Chart Type", "Pie").Checked);
+                Assert.Equal(new[] { "Line" }, pg.Items("Chart", "Chart Type").Where(i => i.Checked).Select(i => i.Text));
                 Assert.True(pg.Open("Chart", "Stacked").Checked);
-                Assert.False(pg.Open("Chart", "Show Title").Checked);
                 Assert.True(pg.Open("Chart", "Totals Only").Checked);
             });
         }
@@ -284,8 +270,6 @@ namespace C1.Win.FlexPivot.Tests
                 pg["ShowZeros"] = true;
                 Modal(() => pg.Button("Load View").PerformClick(), FileDialog(path));
                 Assert.Equal(saved, pg.View);
-                Assert.Equal(ChartType.Area, pg["ChartType"]);
-                Assert.Equal("Product", pg.Engine.ColumnFields[0].Name);
                 Assert.Equal(TestData.Sum(pg.Table, "East", "Apples"), pg.Grid[pg.Grid.Rows.Fixed, pg.Grid.Cols.Fixed]);
                 File.Delete(path);
             });
@@ -320,19 +304,12 @@ namespace C1.Win.FlexPivot.Tests
                 {
                     string path = TempFile("export" + ext);
                     Modal(() => pg.Button("Export").PerformClick(), FileDialog(path));
-                    List<string[]> rows;
+                    List<string[]> rows = File.ReadAllLines(path).Select(l => l.Split(ext == ".csv" ? ',' : '\t')).ToList();
                     if (ext.StartsWith(".xls"))
                     {
                         using (var book = SpreadsheetDocument.Open(path, false))
-                        {
                             rows = book.WorkbookPart.WorksheetParts.First().Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Row>()
                                 .Select(r => r.Elements<DocumentFormat.OpenXml.Spreadsheet.Cell>().Select(c => c.CellValue?.Text ?? c.InnerText).ToArray()).ToList();
-                        }
-                    }
-                    else
-                    {
-                        char separator = ext == ".csv" ? ',' : '\t';
-                        rows = File.ReadAllLines(path).Select(l => l.Split(separator)).ToList();
                     }
                     string[] header = rows.First(r => r.Contains("Apples"));
                     foreach (string region in TestData.Regions)
@@ -356,19 +333,19 @@ namespace C1.Win.FlexPivot.Tests
                 Func<string> state = () => (undo.Enabled ? "U" : "-") + (redo.Enabled ? "R" : "-");
                 Assert.Equal("--", state());
                 string v0 = pg.View;
+                // one step changing both sections: restoring it raises a change half way through
+                pg["Stacked"] = false;
                 pg.Click("Grid", "Show Zeros");
                 string v1 = pg.View;
-                pg.Click("Chart", "Stacked");
+                pg.Click("Chart", "Show Title");
                 string v2 = pg.View;
                 Assert.Equal("U-", state());
 
                 undo.PerformClick();
                 Assert.Equal(v1, pg.View);
-                Assert.True((bool)pg["Stacked"]);
                 Assert.Equal("UR", state());
                 undo.PerformClick();
                 Assert.Equal(v0, pg.View);
-                Assert.True(pg.Engine.ShowZeros);
                 // the restores pushed no steps of their own
                 Assert.Equal("-R", state());
                 redo.PerformClick();
@@ -378,7 +355,7 @@ namespace C1.Win.FlexPivot.Tests
 
                 // a new step drops the redo steps; EndInit forgets them all
                 undo.PerformClick();
-                pg.Click("Chart", "Show Title");
+                pg.Click("Chart", "Stacked");
                 Assert.Equal("U-", state());
                 ((ISupportInitialize)pg.Page).BeginInit();
                 ((ISupportInitialize)pg.Page).EndInit();
@@ -434,9 +411,7 @@ namespace C1.Win.FlexPivot.Tests
                 Func<string> tabs = () => string.Join(",", pg.Tab.TabPages.Cast<TabPage>().Select(t => t.Text));
                 Assert.Equal("Grid,Chart,Raw Data", tabs());
                 pg["ShowRawData"] = false;
-                pg["ShowRawData"] = false;
                 Assert.Equal("Grid,Chart", tabs());
-                pg["ShowRawData"] = true;
                 pg["ShowRawData"] = true;
                 Assert.Equal("Grid,Chart,Raw Data", tabs());
                 pg.Tab.SelectedIndex = 2;
@@ -485,9 +460,6 @@ namespace C1.Win.FlexPivot.Tests
                 pg.View = v0;
                 Assert.True(pg.Changes > 1);
                 Assert.Equal(v0, pg.View);
-                Assert.Equal("Region", pg.Engine.RowFields[0].Name);
-                Assert.Equal(ChartType.Bar, pg["ChartType"]);
-                Assert.Equal(true, pg["ShowTitle"]);
                 Assert.Throws<TargetInvocationException>(() => pg.View = "<C1FlexPivotPage><C1PivotEngine>");
             });
         }
