@@ -1,0 +1,566 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using C1.PivotEngine;
+using C1.Win.C1FlexGrid;
+using Xunit;
+
+namespace C1.Win.FlexPivot.Tests
+{
+    public class GridTests
+    {
+        public class Sale
+        {
+            public string Region { get; set; }
+            public string Product { get; set; }
+            public double Sales { get; set; }
+        }
+
+        // Shows a form at the screen's top left holding a page (or a panel and a grid bound to it)
+        // over the table, applies the layout in one update and runs the check.
+        private static void Run(Action<C1PivotEngine> layout, Action<C1FlexPivotGrid, C1PivotEngine> check, object data = null, bool panel = false)
+        {
+            TestData.Ui(() =>
+            {
+                using (var form = new Form { Width = 1000, Height = 640, StartPosition = FormStartPosition.Manual, Location = Point.Empty })
+                {
+                    C1FlexPivotGrid grid;
+                    C1PivotEngine engine;
+                    if (panel)
+                    {
+                        var p = new C1FlexPivotPanel { Dock = DockStyle.Left };
+                        grid = new C1FlexPivotGrid { Dock = DockStyle.Fill };
+                        form.Controls.Add(grid);
+                        form.Controls.Add(p);
+                        grid.DataSource = p;
+                        p.DataSource = data ?? TestData.Sales();
+                        engine = p.PivotEngine;
+                    }
+                    else
+                    {
+                        var page = new FlexPivotPage { Dock = DockStyle.Fill };
+                        form.Controls.Add(page);
+                        page.DataSource = data ?? TestData.Sales();
+                        grid = page.FlexPivotGrid;
+                        engine = page.PivotEngine;
+                    }
+                    engine.BeginUpdate();
+                    layout(engine);
+                    engine.EndUpdate();
+                    form.Show();
+                    Application.DoEvents();
+                    check(grid, engine);
+                }
+            });
+        }
+
+        private static void RegionByProduct(C1PivotEngine e)
+        {
+            e.RowFields.Add("Region");
+            e.ColumnFields.Add("Product");
+            e.ValueFields.Add("Sales");
+        }
+
+        // Moves the pointer to a client point of the grid and sends it a mouse event there.
+        private static void Mouse(C1FlexPivotGrid g, string what, MouseButtons button, Point pt)
+        {
+            Cursor.Position = g.PointToScreen(pt);
+            typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(g, new object[] { new MouseEventArgs(button, 1, pt.X, pt.Y, 0) });
+        }
+
+        private static void Click(C1FlexPivotGrid g, int row, int col, bool glyph = false, MouseButtons button = MouseButtons.Left)
+        {
+            Rectangle rc = g.GetCellRectDisplay(row, col, true, true);
+            Point pt = glyph ? new Point(rc.X + 4, rc.Y + rc.Height / 2) : new Point(rc.X + rc.Width / 2, rc.Y + rc.Height / 2);
+            Mouse(g, "Down", button, pt);
+            Mouse(g, "Up", button, pt);
+        }
+
+        private static string[] Column(C1FlexPivotGrid g, int col)
+        {
+            return Enumerable.Range(0, g.Rows.Count).Select(r => Convert.ToString(g[r, col])).ToArray();
+        }
+
+        private static string[] HeaderRow(C1FlexPivotGrid g, int row)
+        {
+            return Enumerable.Range(0, g.Cols.Count).Select(c => Convert.ToString(g[row, c])).ToArray();
+        }
+
+        private static Color Pixel(C1FlexPivotGrid g, int row, int col)
+        {
+            g.HighLight = HighLightEnum.Never;
+            var bmp = (Bitmap)g.CreateImage(g.GetCellRange(0, 0, g.Rows.Count - 1, g.Cols.Count - 1), EmfType.EmfPlusDual);
+            return bmp.GetPixel(g.Cols[col].Left + 6, g.Rows[row].Top + 5);
+        }
+
+        private static CellRange Merged(C1FlexPivotGrid g, int r1, int c1, int r2, int c2)
+        {
+            return g.GetCellRange(r1, c1, r2, c2);
+        }
+
+        [Fact]
+        public void PageGridShowsTheSumsWithHeadersAndBoldTotals()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                var table = (DataTable)e.DataSource;
+                Assert.Equal(new[] { "Region", "Apples", "Pears", "Plums", "Total" }, HeaderRow(g, 0));
+                Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
+                for (int r = 1; r < 5; r++)
+                {
+                    for (int c = 1; c < 5; c++)
+                    {
+                        Assert.Equal(TestData.Sum(table, r < 4 ? (string)g[r, 0] : null, c < 4 ? (string)g[0, c] : null), (double)g[r, c]);
+                    }
+                }
+                Assert.True(g.Rows[4].StyleNew.Font.Bold);
+                Assert.True(g.Cols[4].Style.Font.Bold);
+                Assert.False(g.Rows[3].StyleNew.Font.Bold);
+            });
+        }
+
+        [Fact]
+        public void TwoRowLevelsShowMergedGroupsWithSubtotalsInSubtotalColours()
+        {
+            Run(e =>
+            {
+                e.RowFields.Add("Region");
+                e.RowFields.Add("Product");
+                e.ValueFields.Add("Sales");
+                e.ShowTotalsRows = ShowTotals.Subtotals;
+            }, (g, e) =>
+            {
+                Assert.Equal(14, g.Rows.Count);
+                Assert.Equal(2, g.Cols.Fixed);
+                Assert.Equal(new[] { "Region", "Product", "Sales" }, HeaderRow(g, 0));
+                Assert.Equal(new[] { "Apples", "Pears", "Plums", "Subtotal" }, Column(g, 1).Skip(1).Take(4));
+                Assert.Equal(new[] { "East", "East", "East", "East", "North" }, Column(g, 0).Skip(1).Take(5));
+                Assert.Equal(new object[] { 50.0, 70.0, 100.0, 220.0 }, Enumerable.Range(1, 4).Select(r => g[r, 2]));
+                Assert.Equal(new[] { 260.0, 300.0, 780.0 }, new[] { 8, 12, 13 }.Select(r => (double)g[r, 2]));
+                Assert.Equal(Merged(g, 5, 0, 8, 0), g.GetMergedRange(6, 0));
+                Assert.Same(g.Glyphs[GlyphEnum.Expanded], g.GetCellImage(5, 0));
+                Assert.Equal(new[] { "Total", "Total" }, HeaderRow(g, 13).Take(2));
+                Assert.Equal(Merged(g, 13, 0, 13, 1), g.GetMergedRange(13, 1));
+                Assert.Equal(g.GetCellRange(3, 1), g.GetMergedRange(3, 1));
+
+                g.SubtotalBackground = Color.Lime;
+                g.SubtotalForeground = Color.Red;
+                Assert.Equal(Color.Lime.ToArgb(), Pixel(g, 4, 2).ToArgb());
+                Assert.Equal(Color.Lime.ToArgb(), Pixel(g, 13, 2).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), Pixel(g, 3, 2).ToArgb());
+                Assert.Equal(Color.Red, g.Rows[8].StyleNew.ForeColor);
+                g.SubtotalBackground = Color.Yellow;
+                Assert.Equal(Color.Yellow.ToArgb(), Pixel(g, 8, 2).ToArgb());
+            }, panel: true);
+        }
+
+        [Fact]
+        public void ColumnHeadersShowKeysSubtotalsAndValueCaptionsMerged()
+        {
+            var table = TestData.Sales();
+            table.Columns.Add("Units", typeof(int));
+            foreach (DataRow row in table.Rows)
+                row["Units"] = 1;
+            Run(e =>
+            {
+                e.RowFields.Add("Region");
+                e.ColumnFields.Add("Product");
+                e.ColumnFields.Add("Date").Format = "MMM";
+                e.ValueFields.Add("Sales");
+                e.ValueFields.Add("Units");
+                e.ShowTotalsColumns = ShowTotals.Subtotals;
+            }, (g, e) =>
+            {
+                int last = g.Cols.Count - 1;
+                Assert.Equal(3, g.Rows.Fixed);
+                Assert.Equal(7, g.Rows.Count);
+                Assert.Equal(Enumerable.Repeat("Apples", 10).Concat(new[] { "Pears" }), HeaderRow(g, 0).Skip(1).Take(11));
+                Assert.Equal(new[] { "Jan", "Jan", "Feb", "Feb", "Mar", "Mar", "Apr", "Apr", "Subtotal", "Subtotal" }, HeaderRow(g, 1).Skip(1).Take(10));
+                Assert.Equal(new[] { "Region", "Sales", "Units" }, HeaderRow(g, 2).Take(3));
+                Assert.Equal(new[] { "Total", "Total", "Units" }, Column(g, last).Take(3));
+                Assert.Equal(Merged(g, 0, 1, 0, 10), g.GetMergedRange(0, 4));
+                Assert.Same(g.Glyphs[GlyphEnum.Expanded], g.GetCellImage(0, 1));
+                Assert.Equal(Merged(g, 1, 3, 1, 4), g.GetMergedRange(1, 4));
+                Assert.Equal(Merged(g, 1, 9, 1, 10), g.GetMergedRange(1, 9));
+                Assert.Equal(Merged(g, 0, last, 1, last), g.GetMergedRange(1, last));
+                Assert.Equal(new object[] { 10.0, 1.0, 50.0, 2.0 }, new[] { 1, 2, 9, 10 }.Select(c => g[3, c]));
+                Assert.Equal(new object[] { "Total", 780.0, 12.0 }, new[] { 0, last - 1, last }.Select(c => g[6, c]));
+            }, table);
+        }
+
+        [Fact]
+        public void EverySubtotalKindAggregatesCellsAndTotalsAndFormatShows()
+        {
+            var expected = new Dictionary<Subtotal, double[]>
+            {
+                { Subtotal.Sum, new[] { 50, 780.0 } },
+                { Subtotal.Count, new[] { 2, 12.0 } },
+                { Subtotal.Average, new[] { 25, 65.0 } },
+                { Subtotal.Maximum, new[] { 40, 120.0 } },
+                { Subtotal.Minimum, new[] { 10, 10.0 } },
+                { Subtotal.First, new[] { 10, 10.0 } },
+                { Subtotal.Last, new[] { 40, 120.0 } },
+                { Subtotal.Variance, new[] { 450, 1300.0 } },
+                { Subtotal.StandardDeviation, new[] { Math.Sqrt(450), Math.Sqrt(1300) } },
+                { Subtotal.VariancePopulation, new[] { 225, 14300 / 12.0 } },
+                { Subtotal.StandardDeviationPopulation, new[] { 15, Math.Sqrt(14300 / 12.0) } },
+            };
+            Run(RegionByProduct, (g, e) =>
+            {
+                foreach (Subtotal kind in Enum.GetValues(typeof(Subtotal)))
+                {
+                    e.ValueFields[0].Subtotal = kind;
+                    Assert.Equal(expected[kind][0], (double)g[1, 1], 6);
+                    Assert.Equal(expected[kind][1], (double)g[4, 4], 6);
+                }
+                e.ValueFields[0].Subtotal = Subtotal.Sum;
+                e.ValueFields[0].Format = "0000";
+                g.Select(1, 1);
+                g.Copy();
+                Assert.Equal("Region\tApples\r\nEast\t0050\r\n", Clipboard.GetText());
+            });
+        }
+
+        [Fact]
+        public void FiltersByValueListConditionsAndTopNLimitRowsColumnsAndTotals()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                PivotFilter region = e.Fields["Region"].Filter, sales = e.Fields["Sales"].Filter;
+                region.ShowValues = new object[] { "East", "West" };
+                Assert.Equal(new[] { "Region", "East", "West", "Total" }, Column(g, 0));
+                Assert.Equal(520.0, g[3, 4]);
+                Assert.Equal(8, e.FilteredItemCount);
+                Assert.True(region.IsActive);
+
+                region.Clear();
+                sales.Condition1.Operator = ConditionOperator.GreaterThan;
+                sales.Condition1.Parameter = 60.0;
+                Assert.Equal(new[] { "Region", "Pears", "Plums", "Total" }, HeaderRow(g, 0));
+                Assert.Equal(DBNull.Value, g[3, 1]);
+                Assert.Equal(570.0, g[4, 3]);
+
+                sales.Clear();
+                region.Condition1.Operator = ConditionOperator.BeginsWith;
+                region.Condition1.Parameter = "n";
+                region.Condition2.Operator = ConditionOperator.Equals;
+                region.Condition2.Parameter = "West";
+                region.AndConditions = false;
+                Assert.Equal(new[] { "Region", "North", "West", "Total" }, Column(g, 0));
+
+                region.Clear();
+                region.TopBottom = TopBottomFilterType.TopN;
+                region.TopBottomCount = 2;
+                Assert.Equal(new[] { "Region", "North", "West", "Total" }, Column(g, 0));
+                Assert.Equal(560.0, g[3, 4]);
+                region.TopBottom = TopBottomFilterType.BottomN;
+                region.TopBottomCount = 1;
+                Assert.Equal(new[] { "Region", "East", "Total" }, Column(g, 0));
+                Assert.Equal(12, e.ItemCount);
+            });
+        }
+
+        [Fact]
+        public void TotalsOptionsDropOrMoveTotalsAndShowZerosBlanksZeroCells()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                e.ShowTotalsRows = ShowTotals.NoTotals;
+                e.ShowTotalsColumns = ShowTotals.NoTotals;
+                Assert.Equal(new[] { "Region", "East", "North", "West" }, Column(g, 0));
+                Assert.Equal(new[] { "Region", "Apples", "Pears", "Plums" }, HeaderRow(g, 0));
+
+                e.ShowTotalsRows = ShowTotals.GrandTotals;
+                e.ShowTotalsColumns = ShowTotals.GrandTotals;
+                e.TotalsBeforeData = true;
+                Assert.Equal(new[] { "Region", "Total", "East", "North", "West" }, Column(g, 0));
+                Assert.Equal(new[] { "Region", "Total", "Apples", "Pears", "Plums" }, HeaderRow(g, 0));
+                Assert.Equal(780.0, g[1, 1]);
+
+                e.TotalsBeforeData = false;
+                e.ValueFields[0].Subtotal = Subtotal.Variance;
+                Assert.Equal(0.0, g[1, 2]);
+                e.ShowZeros = false;
+                Assert.Equal(DBNull.Value, g[1, 2]);
+                Assert.Equal(450.0, g[1, 1]);
+            });
+        }
+
+        [Fact]
+        public void GlyphClicksAndCollapseAllHideAndShowRowAndColumnGroups()
+        {
+            Run(e =>
+            {
+                e.RowFields.Add("Region");
+                e.RowFields.Add("Product");
+                e.ValueFields.Add("Sales");
+                e.ShowTotalsRows = ShowTotals.Subtotals;
+            }, (g, e) =>
+            {
+                Func<int[]> hiddenRows = () => Enumerable.Range(0, g.Rows.Count).Where(r => !g.Rows[r].Visible).ToArray();
+                Func<int[]> hiddenCols = () => Enumerable.Range(0, g.Cols.Count).Where(c => !g.Cols[c].Visible).ToArray();
+                Click(g, 1, 0, true);
+                Assert.Equal(new[] { 1, 2, 3 }, hiddenRows());
+                Assert.Same(g.Glyphs[GlyphEnum.Collapsed], g.GetCellImage(4, 0));
+                Click(g, 4, 0, true);
+                Assert.Empty(hiddenRows());
+                Assert.Same(g.Glyphs[GlyphEnum.Expanded], g.GetCellImage(1, 0));
+                Click(g, 5, 0);
+                Assert.Equal(Merged(g, 5, 2, 8, 2), g.Selection);
+                Assert.Empty(hiddenRows());
+
+                g.CollapseAllRows();
+                Assert.Equal(new[] { 1, 2, 3, 5, 6, 7, 9, 10, 11 }, hiddenRows());
+                g.ExpandAllRows();
+                Assert.Empty(hiddenRows());
+
+                e.BeginUpdate();
+                e.ColumnFields.Add("Product");
+                e.ColumnFields.Add("Date").Format = "MMM";
+                e.ShowTotalsColumns = ShowTotals.Subtotals;
+                e.EndUpdate();
+                Click(g, 0, 1, true);
+                Assert.Equal(new[] { 1, 2, 3, 4 }, hiddenCols());
+                Assert.Equal(50.0, g[2, 5]);
+                Click(g, 0, 5, true);
+                Assert.Empty(hiddenCols());
+                g.CollapseAllCols();
+                Assert.Equal(new[] { 1, 2, 3, 4, 6, 7, 8, 9, 11, 12, 13, 14 }, hiddenCols());
+                g.ExpandAllCols();
+                Assert.Empty(hiddenCols());
+
+                g.CollapsibleSubtotals = false;
+                Assert.Null(g.GetCellImage(0, 1));
+                g.CollapseAllCols();
+                Assert.Empty(hiddenCols());
+            });
+        }
+
+        [Fact]
+        public void HeaderClicksSortAscendingThenDescendingThenUnsorted()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                var orders = new List<SortFlags>();
+                g.AfterSort += (s, a) => orders.Add(a.Order);
+                Click(g, 0, 1);
+                Assert.Equal(new[] { "Region", "North", "West", "East", "Total" }, Column(g, 0));
+                Assert.Equal(new[] { "Apples", "20", "30", "50", "100" }, Column(g, 1));
+                Click(g, 0, 1);
+                Assert.Equal(new[] { "Region", "Total", "East", "West", "North" }, Column(g, 0));
+                Assert.Equal(SortFlags.Descending, g.Cols[1].Sort);
+                Assert.True(g.Rows[1].StyleNew.Font.Bold);
+                Click(g, 0, 1);
+                Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
+                Assert.Equal("Ascending Descending None", string.Join(" ", orders));
+                Assert.Equal(SortFlags.None, g.Cols[1].Sort);
+            });
+        }
+
+        [Fact]
+        public void DraggingAHeaderEdgeWritesTheWidthToItsFieldAndKeepsIt()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                int resized = 0;
+                g.AfterResizeColumn += (s, a) => resized++;
+                Action<int, int> drag = (col, dx) =>
+                {
+                    Rectangle rc = g.GetCellRectDisplay(0, col, true, true);
+                    Mouse(g, "Down", MouseButtons.Left, new Point(rc.Right - 1, rc.Y + 5));
+                    Mouse(g, "Move", MouseButtons.Left, new Point(rc.Right - 1 + dx / 2, rc.Y + 5));
+                    Mouse(g, "Up", MouseButtons.Left, new Point(rc.Right - 1 + dx, rc.Y + 5));
+                };
+                int width = g.Cols[2].WidthDisplay + 30, rowWidth = g.Cols[0].WidthDisplay + 20;
+                drag(2, 30);
+                Assert.Equal(width, e.ValueFields[0].Width);
+                Assert.Equal(new[] { width, width, width, width }, Enumerable.Range(1, 4).Select(c => g.Cols[c].Width));
+                drag(0, 20);
+                Assert.Equal(rowWidth, e.RowFields[0].Width);
+                Assert.Equal(2, resized);
+
+                e.ShowTotalsColumns = ShowTotals.NoTotals;
+                Assert.Equal(4, g.Cols.Count);
+                Assert.Equal(new[] { rowWidth, width, width, width }, Enumerable.Range(0, 4).Select(c => g.Cols[c].Width));
+            });
+        }
+
+        [Fact]
+        public void ConditionalStylesColourLeafCellsOnly()
+        {
+            Run(e =>
+            {
+                RegionByProduct(e);
+                PivotField f = e.ValueFields[0];
+                f.StyleHigh.ConditionType = ConditionType.Percentage;
+                f.StyleHigh.Value = 80;
+                f.StyleHigh.BackColor = Color.Red;
+                f.StyleLow.ConditionType = ConditionType.Absolute;
+                f.StyleLow.Value = 30;
+                f.StyleLow.BackColor = Color.Yellow;
+                f.Style.BackColor = Color.Blue;
+            }, (g, e) =>
+            {
+                // Apples 50/20/30: high from 44; Pears 70/130/60: high from 116; totals never styled
+                var expected = new[] { Color.Red, Color.Yellow, Color.Yellow, Color.Blue, Color.Red, Color.Blue };
+                var cells = new[] { new[] { 1, 1 }, new[] { 2, 1 }, new[] { 3, 1 }, new[] { 1, 2 }, new[] { 2, 2 }, new[] { 3, 2 } };
+                Assert.Equal(expected.Select(c => c.ToArgb()), cells.Select(rc => Pixel(g, rc[0], rc[1]).ToArgb()));
+                foreach (Color total in new[] { Pixel(g, 1, 4), Pixel(g, 4, 1) })
+                    Assert.DoesNotContain(total.ToArgb(), new[] { Color.Red.ToArgb(), Color.Yellow.ToArgb(), Color.Blue.ToArgb() });
+            }, panel: true);
+        }
+
+        [Fact]
+        public void RightClickRaisesShowDetailsAndGetDetailReturnsTheCellsRecords()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                RowColEventArgs shown = null;
+                g.ShowDetailOnRightClick = true;
+                g.ShowDetails += (s, a) => { shown = a; a.Cancel = true; };
+                Click(g, 2, 2, false, MouseButtons.Right);
+                Assert.Equal(new[] { 2, 2 }, new[] { shown.Row, shown.Col });
+                Assert.Equal(g.GetCellRange(2, 2), g.Selection);
+
+                DataTable detail = g.GetDetail(2, 2);
+                Assert.Equal(new[] { "Region", "Product", "Date", "Sales" }, detail.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Equal(new object[] { 50.0, 80.0 }, detail.Rows.Cast<DataRow>().Select(r => r["Sales"]));
+                Assert.All(detail.Rows.Cast<DataRow>(), r => Assert.Equal("North", r["Region"]));
+                Assert.Equal(12, g.GetDetail(4, 4).Rows.Count);
+                Assert.Equal(4, g.GetDetail(1, 4).Rows.Count);
+                e.Fields["Sales"].Filter.Condition1.Operator = ConditionOperator.GreaterThanOrEqualTo;
+                e.Fields["Sales"].Filter.Condition1.Parameter = 60.0;
+                Assert.Equal(7, g.GetDetail(4, 3).Rows.Count);
+            });
+        }
+
+        [Fact]
+        public void NoValueFieldEmptyTableAndFilteredOutDataShowNoCellsAndNoDetailDialog()
+        {
+            Run(e =>
+            {
+                e.RowFields.Add("Region");
+                e.ColumnFields.Add("Product");
+            }, (g, e) =>
+            {
+                Assert.False(e.IsViewDefined);
+                Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
+                Assert.Equal(1, g.Cols.Count);
+                Assert.Equal(0, g.MergedRanges.Count);
+                Pixel(g, 1, 0);
+            });
+            Action<C1FlexPivotGrid, C1PivotEngine> noDialog = (g, e) =>
+            {
+                Assert.Equal(0, e.FilteredItemCount);
+                Assert.Equal(DBNull.Value, g[g.Rows.Count - 1, g.Cols.Count - 1]);
+                int raised = 0;
+                bool dialog = false;
+                g.ShowDetailOnRightClick = true;
+                g.ShowDetails += (s, a) => raised++;
+                using (var timer = new Timer { Interval = 300 })
+                {
+                    timer.Tick += (s, a) =>
+                    {
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                        {
+                            dialog = true;
+                            f.Close();
+                        }
+                    };
+                    timer.Start();
+                    Click(g, g.Rows.Count - 1, g.Cols.Count - 1, false, MouseButtons.Right);
+                }
+                Assert.Equal(1, raised);
+                Assert.False(dialog);
+                Assert.Equal(0, g.GetDetail(g.Rows.Count - 1, g.Cols.Count - 1).Rows.Count);
+            };
+            Run(RegionByProduct, noDialog, TestData.Sales().Clone());
+            Run(e =>
+            {
+                RegionByProduct(e);
+                e.Fields["Region"].Filter.Condition1.Operator = ConditionOperator.Equals;
+                e.Fields["Region"].Filter.Condition1.Parameter = "South";
+            }, noDialog);
+        }
+
+        [Fact]
+        public void ListOfObjectsAndDataViewSourcesArePivotedByTheirProperties()
+        {
+            var list = TestData.Sales().Rows.Cast<DataRow>()
+                .Select(r => new Sale { Region = (string)r["Region"], Product = (string)r["Product"], Sales = (double)r["Sales"] }).ToList();
+            Run(RegionByProduct, (g, e) =>
+            {
+                Assert.Equal(new[] { "Region", "Product", "Sales" }, e.Fields.Select(f => f.Name));
+                Assert.Equal(130.0, g[2, 2]);
+                Assert.Equal(780.0, g[4, 4]);
+            }, list, true);
+            var view = new DataView(TestData.Sales(), "Region <> 'East'", "", DataViewRowState.CurrentRows);
+            Run(RegionByProduct, (g, e) =>
+            {
+                Assert.Equal(new[] { "Region", "North", "West", "Total" }, Column(g, 0));
+                Assert.Equal(560.0, g[3, 4]);
+                Assert.Equal(8, e.ItemCount);
+            }, view);
+        }
+
+        [Fact]
+        public void ViewXmlRoundTripsToTheSameTextAndGridAfterOneNestedUpdate()
+        {
+            string xml = null;
+            string[] cells = null;
+            Func<C1PivotEngine, string> write = e =>
+            {
+                var sb = new StringBuilder();
+                using (XmlWriter xw = XmlWriter.Create(sb, C1PivotEngine.GetXmlWriterSettings()))
+                    e.WriteXml(xw);
+                return sb.ToString();
+            };
+            Func<C1FlexPivotGrid, string[]> all = g => Enumerable.Range(0, g.Cols.Count).SelectMany(c => Column(g, c)).ToArray();
+            Run(e =>
+            {
+                e.RowFields.Add("Region");
+                e.RowFields.Add("Date").Format = "MMM";
+                e.ColumnFields.Add("Product");
+                e.ValueFields.Add("Sales").Subtotal = Subtotal.Average;
+                e.Fields["Sales"].Caption = "Mean";
+                e.Fields["Sales"].StyleLow.ConditionType = ConditionType.Absolute;
+                e.Fields["Sales"].StyleLow.ForeColor = Color.Red;
+                e.Fields["Product"].Filter.ShowValues = new object[] { "Pears", "Plums" };
+                e.ShowTotalsRows = ShowTotals.Subtotals;
+                e.ShowZeros = false;
+            }, (g, e) =>
+            {
+                xml = write(e);
+                cells = all(g);
+                Assert.Equal("Mean by Region and Date and Product", e.GetViewTitle());
+            });
+            int updated = 0;
+            Run(e =>
+            {
+                e.Updated += (s, a) => updated++;
+                e.BeginUpdate();
+                using (XmlReader xr = XmlReader.Create(new StringReader("<C1FlexPivotPage>" + xml.Substring(xml.IndexOf("?>") + 2) + "</C1FlexPivotPage>")))
+                {
+                    xr.ReadToFollowing("C1PivotEngine");
+                    e.ReadXml(xr.ReadSubtree());
+                }
+                e.EndUpdate();
+                Assert.Equal(0, updated);
+            }, (g, e) =>
+            {
+                Assert.Equal(1, updated);
+                Assert.Equal(xml, write(e));
+                Assert.Equal(cells, all(g));
+            });
+        }
+    }
+}
