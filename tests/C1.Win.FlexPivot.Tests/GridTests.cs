@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -17,47 +16,28 @@ namespace C1.Win.FlexPivot.Tests
 {
     public class GridTests
     {
-        public class Sale
-        {
-            public string Region { get; set; }
-            public string Product { get; set; }
-            public double Sales { get; set; }
-        }
-
-        // Shows a form at the screen's top left holding a page (or a panel and a grid bound to it)
-        // over the table, applies the layout in one update and runs the check.
+        // Shows a form at the screen's top left with a page (or a panel and a grid bound to it) over
+        // the data, applies the layout in one engine update, then runs the check.
         private static void Run(Action<C1PivotEngine> layout, Action<C1FlexPivotGrid, C1PivotEngine> check, object data = null, bool panel = false)
         {
             TestData.Ui(() =>
             {
                 using (var form = new Form { Width = 1000, Height = 640, StartPosition = FormStartPosition.Manual, Location = Point.Empty })
                 {
-                    C1FlexPivotGrid grid;
-                    C1PivotEngine engine;
+                    var page = panel ? null : new FlexPivotPage { Dock = DockStyle.Fill };
+                    var p = panel ? new C1FlexPivotPanel { Dock = DockStyle.Left } : page.FlexPivotPanel;
+                    var grid = panel ? new C1FlexPivotGrid { Dock = DockStyle.Fill, DataSource = p } : page.FlexPivotGrid;
+                    form.Controls.AddRange(panel ? new Control[] { grid, p } : new Control[] { page });
                     if (panel)
-                    {
-                        var p = new C1FlexPivotPanel { Dock = DockStyle.Left };
-                        grid = new C1FlexPivotGrid { Dock = DockStyle.Fill };
-                        form.Controls.Add(grid);
-                        form.Controls.Add(p);
-                        grid.DataSource = p;
                         p.DataSource = data ?? TestData.Sales();
-                        engine = p.PivotEngine;
-                    }
                     else
-                    {
-                        var page = new FlexPivotPage { Dock = DockStyle.Fill };
-                        form.Controls.Add(page);
                         page.DataSource = data ?? TestData.Sales();
-                        grid = page.FlexPivotGrid;
-                        engine = page.PivotEngine;
-                    }
-                    engine.BeginUpdate();
-                    layout(engine);
-                    engine.EndUpdate();
+                    p.PivotEngine.BeginUpdate();
+                    layout(p.PivotEngine);
+                    p.PivotEngine.EndUpdate();
                     form.Show();
                     Application.DoEvents();
-                    check(grid, engine);
+                    check(grid, p.PivotEngine);
                 }
             });
         }
@@ -69,7 +49,7 @@ namespace C1.Win.FlexPivot.Tests
             e.ValueFields.Add("Sales");
         }
 
-        // Moves the pointer to a client point of the grid and sends it a mouse event there.
+        // Moves the pointer to a client point of the grid and sends the grid a mouse event there.
         private static void Mouse(C1FlexPivotGrid g, string what, MouseButtons button, Point pt)
         {
             Cursor.Position = g.PointToScreen(pt);
@@ -77,10 +57,11 @@ namespace C1.Win.FlexPivot.Tests
                 .Invoke(g, new object[] { new MouseEventArgs(button, 1, pt.X, pt.Y, 0) });
         }
 
+        // Clicks a cell in its middle, or on the glyph at its left edge.
         private static void Click(C1FlexPivotGrid g, int row, int col, bool glyph = false, MouseButtons button = MouseButtons.Left)
         {
             Rectangle rc = g.GetCellRectDisplay(row, col, true, true);
-            Point pt = glyph ? new Point(rc.X + 4, rc.Y + rc.Height / 2) : new Point(rc.X + rc.Width / 2, rc.Y + rc.Height / 2);
+            var pt = new Point(glyph ? rc.X + 4 : rc.X + rc.Width / 2, rc.Y + rc.Height / 2);
             Mouse(g, "Down", button, pt);
             Mouse(g, "Up", button, pt);
         }
@@ -95,16 +76,32 @@ namespace C1.Win.FlexPivot.Tests
             return Enumerable.Range(0, g.Cols.Count).Select(c => Convert.ToString(g[row, c])).ToArray();
         }
 
-        private static Color Pixel(C1FlexPivotGrid g, int row, int col)
+        // Background colour the grid paints in a cell.
+        private static int Pixel(C1FlexPivotGrid g, int row, int col)
         {
             g.HighLight = HighLightEnum.Never;
             var bmp = (Bitmap)g.CreateImage(g.GetCellRange(0, 0, g.Rows.Count - 1, g.Cols.Count - 1), EmfType.EmfPlusDual);
-            return bmp.GetPixel(g.Cols[col].Left + 6, g.Rows[row].Top + 5);
+            return bmp.GetPixel(g.Cols[col].Left + 6, g.Rows[row].Top + 5).ToArgb();
         }
 
-        private static CellRange Merged(C1FlexPivotGrid g, int r1, int c1, int r2, int c2)
+        // Runs the action and at once closes any modal form it opens; tells whether one opened.
+        private static bool OpensDialog(Action action)
         {
-            return g.GetCellRange(r1, c1, r2, c2);
+            bool opened = false;
+            using (var timer = new Timer { Interval = 300 })
+            {
+                timer.Tick += (s, a) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    {
+                        opened = true;
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return opened;
         }
 
         [Fact]
@@ -112,19 +109,15 @@ namespace C1.Win.FlexPivot.Tests
         {
             Run(RegionByProduct, (g, e) =>
             {
-                var table = (DataTable)e.DataSource;
                 Assert.Equal(new[] { "Region", "Apples", "Pears", "Plums", "Total" }, HeaderRow(g, 0));
                 Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
                 for (int r = 1; r < 5; r++)
-                {
                     for (int c = 1; c < 5; c++)
-                    {
-                        Assert.Equal(TestData.Sum(table, r < 4 ? (string)g[r, 0] : null, c < 4 ? (string)g[0, c] : null), (double)g[r, c]);
-                    }
-                }
+                        Assert.Equal(TestData.Sum((DataTable)e.DataSource, r < 4 ? (string)g[r, 0] : null, c < 4 ? (string)g[0, c] : null), g[r, c]);
                 Assert.True(g.Rows[4].StyleNew.Font.Bold);
                 Assert.True(g.Cols[4].Style.Font.Bold);
                 Assert.False(g.Rows[3].StyleNew.Font.Bold);
+                Assert.Equal("Sales by Region and Product", e.GetViewTitle());
             });
         }
 
@@ -139,27 +132,23 @@ namespace C1.Win.FlexPivot.Tests
                 e.ShowTotalsRows = ShowTotals.Subtotals;
             }, (g, e) =>
             {
-                Assert.Equal(14, g.Rows.Count);
-                Assert.Equal(2, g.Cols.Fixed);
+                Assert.Equal(new[] { 14, 2 }, new[] { g.Rows.Count, g.Cols.Fixed });
                 Assert.Equal(new[] { "Region", "Product", "Sales" }, HeaderRow(g, 0));
-                Assert.Equal(new[] { "Apples", "Pears", "Plums", "Subtotal" }, Column(g, 1).Skip(1).Take(4));
+                Assert.Equal(new[] { "Apples", "Pears", "Plums", "Subtotal", "Apples" }, Column(g, 1).Skip(1).Take(5));
                 Assert.Equal(new[] { "East", "East", "East", "East", "North" }, Column(g, 0).Skip(1).Take(5));
-                Assert.Equal(new object[] { 50.0, 70.0, 100.0, 220.0 }, Enumerable.Range(1, 4).Select(r => g[r, 2]));
-                Assert.Equal(new[] { 260.0, 300.0, 780.0 }, new[] { 8, 12, 13 }.Select(r => (double)g[r, 2]));
-                Assert.Equal(Merged(g, 5, 0, 8, 0), g.GetMergedRange(6, 0));
+                Assert.Equal(new object[] { 50.0, 70.0, 100.0, 220.0, 260.0, 300.0, 780.0 }, new[] { 1, 2, 3, 4, 8, 12, 13 }.Select(r => g[r, 2]));
+                Assert.Equal(g.GetCellRange(5, 0, 8, 0), g.GetMergedRange(6, 0));
                 Assert.Same(g.Glyphs[GlyphEnum.Expanded], g.GetCellImage(5, 0));
                 Assert.Equal(new[] { "Total", "Total" }, HeaderRow(g, 13).Take(2));
-                Assert.Equal(Merged(g, 13, 0, 13, 1), g.GetMergedRange(13, 1));
+                Assert.Equal(g.GetCellRange(13, 0, 13, 1), g.GetMergedRange(13, 1));
                 Assert.Equal(g.GetCellRange(3, 1), g.GetMergedRange(3, 1));
 
                 g.SubtotalBackground = Color.Lime;
                 g.SubtotalForeground = Color.Red;
-                Assert.Equal(Color.Lime.ToArgb(), Pixel(g, 4, 2).ToArgb());
-                Assert.Equal(Color.Lime.ToArgb(), Pixel(g, 13, 2).ToArgb());
-                Assert.Equal(Color.White.ToArgb(), Pixel(g, 3, 2).ToArgb());
+                Assert.Equal(new[] { Color.Lime, Color.Lime, Color.White }.Select(c => c.ToArgb()), new[] { 4, 13, 3 }.Select(r => Pixel(g, r, 2)));
                 Assert.Equal(Color.Red, g.Rows[8].StyleNew.ForeColor);
                 g.SubtotalBackground = Color.Yellow;
-                Assert.Equal(Color.Yellow.ToArgb(), Pixel(g, 8, 2).ToArgb());
+                Assert.Equal(Color.Yellow.ToArgb(), Pixel(g, 8, 2));
             }, panel: true);
         }
 
@@ -167,9 +156,7 @@ namespace C1.Win.FlexPivot.Tests
         public void ColumnHeadersShowKeysSubtotalsAndValueCaptionsMerged()
         {
             var table = TestData.Sales();
-            table.Columns.Add("Units", typeof(int));
-            foreach (DataRow row in table.Rows)
-                row["Units"] = 1;
+            table.Columns.Add("Units", typeof(int), "1");
             Run(e =>
             {
                 e.RowFields.Add("Region");
@@ -181,17 +168,16 @@ namespace C1.Win.FlexPivot.Tests
             }, (g, e) =>
             {
                 int last = g.Cols.Count - 1;
-                Assert.Equal(3, g.Rows.Fixed);
-                Assert.Equal(7, g.Rows.Count);
+                Assert.Equal(new[] { 3, 7 }, new[] { g.Rows.Fixed, g.Rows.Count });
                 Assert.Equal(Enumerable.Repeat("Apples", 10).Concat(new[] { "Pears" }), HeaderRow(g, 0).Skip(1).Take(11));
                 Assert.Equal(new[] { "Jan", "Jan", "Feb", "Feb", "Mar", "Mar", "Apr", "Apr", "Subtotal", "Subtotal" }, HeaderRow(g, 1).Skip(1).Take(10));
                 Assert.Equal(new[] { "Region", "Sales", "Units" }, HeaderRow(g, 2).Take(3));
                 Assert.Equal(new[] { "Total", "Total", "Units" }, Column(g, last).Take(3));
-                Assert.Equal(Merged(g, 0, 1, 0, 10), g.GetMergedRange(0, 4));
+                Assert.Equal(g.GetCellRange(0, 1, 0, 10), g.GetMergedRange(0, 4));
                 Assert.Same(g.Glyphs[GlyphEnum.Expanded], g.GetCellImage(0, 1));
-                Assert.Equal(Merged(g, 1, 3, 1, 4), g.GetMergedRange(1, 4));
-                Assert.Equal(Merged(g, 1, 9, 1, 10), g.GetMergedRange(1, 9));
-                Assert.Equal(Merged(g, 0, last, 1, last), g.GetMergedRange(1, last));
+                Assert.Equal(g.GetCellRange(1, 3, 1, 4), g.GetMergedRange(1, 4));
+                Assert.Equal(g.GetCellRange(1, 9, 1, 10), g.GetMergedRange(1, 9));
+                Assert.Equal(g.GetCellRange(0, last, 1, last), g.GetMergedRange(1, last));
                 Assert.Equal(new object[] { 10.0, 1.0, 50.0, 2.0 }, new[] { 1, 2, 9, 10 }.Select(c => g[3, c]));
                 Assert.Equal(new object[] { "Total", 780.0, 12.0 }, new[] { 0, last - 1, last }.Select(c => g[6, c]));
             }, table);
@@ -200,27 +186,20 @@ namespace C1.Win.FlexPivot.Tests
         [Fact]
         public void EverySubtotalKindAggregatesCellsAndTotalsAndFormatShows()
         {
-            var expected = new Dictionary<Subtotal, double[]>
+            // East x Apples (10, 40) and the grand total (10, 20 ... 120), in the order of Subtotal
+            double[][] expected =
             {
-                { Subtotal.Sum, new[] { 50, 780.0 } },
-                { Subtotal.Count, new[] { 2, 12.0 } },
-                { Subtotal.Average, new[] { 25, 65.0 } },
-                { Subtotal.Maximum, new[] { 40, 120.0 } },
-                { Subtotal.Minimum, new[] { 10, 10.0 } },
-                { Subtotal.First, new[] { 10, 10.0 } },
-                { Subtotal.Last, new[] { 40, 120.0 } },
-                { Subtotal.Variance, new[] { 450, 1300.0 } },
-                { Subtotal.StandardDeviation, new[] { Math.Sqrt(450), Math.Sqrt(1300) } },
-                { Subtotal.VariancePopulation, new[] { 225, 14300 / 12.0 } },
-                { Subtotal.StandardDeviationPopulation, new[] { 15, Math.Sqrt(14300 / 12.0) } },
+                new[] { 50, 780.0 }, new[] { 2, 12.0 }, new[] { 25, 65.0 }, new[] { 40, 120.0 }, new[] { 10, 10.0 }, new[] { 10, 10.0 },
+                new[] { 40, 120.0 }, new[] { 450, 1300.0 }, new[] { Math.Sqrt(450), Math.Sqrt(1300) }, new[] { 225, 14300 / 12.0 },
+                new[] { 15, Math.Sqrt(14300 / 12.0) },
             };
             Run(RegionByProduct, (g, e) =>
             {
                 foreach (Subtotal kind in Enum.GetValues(typeof(Subtotal)))
                 {
                     e.ValueFields[0].Subtotal = kind;
-                    Assert.Equal(expected[kind][0], (double)g[1, 1], 6);
-                    Assert.Equal(expected[kind][1], (double)g[4, 4], 6);
+                    Assert.Equal(expected[(int)kind][0], (double)g[1, 1], 6);
+                    Assert.Equal(expected[(int)kind][1], (double)g[4, 4], 6);
                 }
                 e.ValueFields[0].Subtotal = Subtotal.Sum;
                 e.ValueFields[0].Format = "0000";
@@ -238,16 +217,13 @@ namespace C1.Win.FlexPivot.Tests
                 PivotFilter region = e.Fields["Region"].Filter, sales = e.Fields["Sales"].Filter;
                 region.ShowValues = new object[] { "East", "West" };
                 Assert.Equal(new[] { "Region", "East", "West", "Total" }, Column(g, 0));
-                Assert.Equal(520.0, g[3, 4]);
-                Assert.Equal(8, e.FilteredItemCount);
-                Assert.True(region.IsActive);
+                Assert.Equal(new object[] { 520.0, 8, true }, new object[] { g[3, 4], e.FilteredItemCount, region.IsActive });
 
                 region.Clear();
                 sales.Condition1.Operator = ConditionOperator.GreaterThan;
-                sales.Condition1.Parameter = 60.0;
+                sales.Condition1.Parameter = "60";
                 Assert.Equal(new[] { "Region", "Pears", "Plums", "Total" }, HeaderRow(g, 0));
-                Assert.Equal(DBNull.Value, g[3, 1]);
-                Assert.Equal(570.0, g[4, 3]);
+                Assert.Equal(new object[] { DBNull.Value, 570.0 }, new[] { g[3, 1], g[4, 3] });
 
                 sales.Clear();
                 region.Condition1.Operator = ConditionOperator.BeginsWith;
@@ -290,8 +266,7 @@ namespace C1.Win.FlexPivot.Tests
                 e.ValueFields[0].Subtotal = Subtotal.Variance;
                 Assert.Equal(0.0, g[1, 2]);
                 e.ShowZeros = false;
-                Assert.Equal(DBNull.Value, g[1, 2]);
-                Assert.Equal(450.0, g[1, 1]);
+                Assert.Equal(new object[] { DBNull.Value, 450.0 }, new[] { g[1, 2], g[1, 1] });
             });
         }
 
@@ -315,9 +290,8 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Empty(hiddenRows());
                 Assert.Same(g.Glyphs[GlyphEnum.Expanded], g.GetCellImage(1, 0));
                 Click(g, 5, 0);
-                Assert.Equal(Merged(g, 5, 2, 8, 2), g.Selection);
-                Assert.Empty(hiddenRows());
-
+                Assert.Equal(g.GetCellRange(5, 2, 8, 2), g.Selection);
+                Assert.Equal(520.0, g.Aggregate(AggregateEnum.Sum));
                 g.CollapseAllRows();
                 Assert.Equal(new[] { 1, 2, 3, 5, 6, 7, 9, 10, 11 }, hiddenRows());
                 g.ExpandAllRows();
@@ -350,8 +324,8 @@ namespace C1.Win.FlexPivot.Tests
         {
             Run(RegionByProduct, (g, e) =>
             {
-                var orders = new List<SortFlags>();
-                g.AfterSort += (s, a) => orders.Add(a.Order);
+                string orders = "";
+                g.AfterSort += (s, a) => orders += a.Order + " ";
                 Click(g, 0, 1);
                 Assert.Equal(new[] { "Region", "North", "West", "East", "Total" }, Column(g, 0));
                 Assert.Equal(new[] { "Apples", "20", "30", "50", "100" }, Column(g, 1));
@@ -361,7 +335,7 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.True(g.Rows[1].StyleNew.Font.Bold);
                 Click(g, 0, 1);
                 Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
-                Assert.Equal("Ascending Descending None", string.Join(" ", orders));
+                Assert.Equal("Ascending Descending None ", orders);
                 Assert.Equal(SortFlags.None, g.Cols[1].Sort);
             });
         }
@@ -385,12 +359,10 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Equal(width, e.ValueFields[0].Width);
                 Assert.Equal(new[] { width, width, width, width }, Enumerable.Range(1, 4).Select(c => g.Cols[c].Width));
                 drag(0, 20);
-                Assert.Equal(rowWidth, e.RowFields[0].Width);
-                Assert.Equal(2, resized);
+                Assert.Equal(new[] { rowWidth, 2 }, new[] { e.RowFields[0].Width, resized });
 
                 e.ShowTotalsColumns = ShowTotals.NoTotals;
-                Assert.Equal(4, g.Cols.Count);
-                Assert.Equal(new[] { rowWidth, width, width, width }, Enumerable.Range(0, 4).Select(c => g.Cols[c].Width));
+                Assert.Equal(new[] { rowWidth, width, width, width }, Enumerable.Range(0, g.Cols.Count).Select(c => g.Cols[c].Width));
             });
         }
 
@@ -410,12 +382,10 @@ namespace C1.Win.FlexPivot.Tests
                 f.Style.BackColor = Color.Blue;
             }, (g, e) =>
             {
-                // Apples 50/20/30: high from 44; Pears 70/130/60: high from 116; totals never styled
-                var expected = new[] { Color.Red, Color.Yellow, Color.Yellow, Color.Blue, Color.Red, Color.Blue };
-                var cells = new[] { new[] { 1, 1 }, new[] { 2, 1 }, new[] { 3, 1 }, new[] { 1, 2 }, new[] { 2, 2 }, new[] { 3, 2 } };
-                Assert.Equal(expected.Select(c => c.ToArgb()), cells.Select(rc => Pixel(g, rc[0], rc[1]).ToArgb()));
-                foreach (Color total in new[] { Pixel(g, 1, 4), Pixel(g, 4, 1) })
-                    Assert.DoesNotContain(total.ToArgb(), new[] { Color.Red.ToArgb(), Color.Yellow.ToArgb(), Color.Blue.ToArgb() });
+                // Apples 50/20/30: high from 44; Pears 70/130/60: high from 116; totals are never styled
+                var colours = new[] { Color.Red, Color.Yellow, Color.Yellow, Color.Blue, Color.Red, Color.Blue }.Select(c => c.ToArgb());
+                Assert.Equal(colours, new[] { 1, 2, 3 }.SelectMany(c => new[] { 1, 2, 3 }.Select(r => Pixel(g, r, c))).Take(6));
+                Assert.Empty(colours.Intersect(new[] { Pixel(g, 1, 4), Pixel(g, 4, 1) }));
             }, panel: true);
         }
 
@@ -427,16 +397,14 @@ namespace C1.Win.FlexPivot.Tests
                 RowColEventArgs shown = null;
                 g.ShowDetailOnRightClick = true;
                 g.ShowDetails += (s, a) => { shown = a; a.Cancel = true; };
-                Click(g, 2, 2, false, MouseButtons.Right);
+                Assert.False(OpensDialog(() => Click(g, 2, 2, false, MouseButtons.Right)));
                 Assert.Equal(new[] { 2, 2 }, new[] { shown.Row, shown.Col });
                 Assert.Equal(g.GetCellRange(2, 2), g.Selection);
 
                 DataTable detail = g.GetDetail(2, 2);
                 Assert.Equal(new[] { "Region", "Product", "Date", "Sales" }, detail.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-                Assert.Equal(new object[] { 50.0, 80.0 }, detail.Rows.Cast<DataRow>().Select(r => r["Sales"]));
-                Assert.All(detail.Rows.Cast<DataRow>(), r => Assert.Equal("North", r["Region"]));
-                Assert.Equal(12, g.GetDetail(4, 4).Rows.Count);
-                Assert.Equal(4, g.GetDetail(1, 4).Rows.Count);
+                Assert.Equal(new object[] { "North", "Pears", 50.0, "North", "Pears", 80.0 }, detail.Rows.Cast<DataRow>().SelectMany(r => new[] { r[0], r[1], r[3] }));
+                Assert.Equal(new[] { 12, 4 }, new[] { g.GetDetail(4, 4).Rows.Count, g.GetDetail(1, 4).Rows.Count });
                 e.Fields["Sales"].Filter.Condition1.Operator = ConditionOperator.GreaterThanOrEqualTo;
                 e.Fields["Sales"].Filter.Condition1.Parameter = 60.0;
                 Assert.Equal(7, g.GetDetail(4, 3).Rows.Count);
@@ -454,34 +422,17 @@ namespace C1.Win.FlexPivot.Tests
             {
                 Assert.False(e.IsViewDefined);
                 Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
-                Assert.Equal(1, g.Cols.Count);
-                Assert.Equal(0, g.MergedRanges.Count);
+                Assert.Equal(new[] { 1, 0 }, new[] { g.Cols.Count, g.MergedRanges.Count });
                 Pixel(g, 1, 0);
             });
             Action<C1FlexPivotGrid, C1PivotEngine> noDialog = (g, e) =>
             {
-                Assert.Equal(0, e.FilteredItemCount);
-                Assert.Equal(DBNull.Value, g[g.Rows.Count - 1, g.Cols.Count - 1]);
-                int raised = 0;
-                bool dialog = false;
+                int raised = 0, r = g.Rows.Count - 1, c = g.Cols.Count - 1;
+                Assert.Equal(new object[] { 0, DBNull.Value }, new[] { e.FilteredItemCount, g[r, c] });
                 g.ShowDetailOnRightClick = true;
                 g.ShowDetails += (s, a) => raised++;
-                using (var timer = new Timer { Interval = 300 })
-                {
-                    timer.Tick += (s, a) =>
-                    {
-                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        {
-                            dialog = true;
-                            f.Close();
-                        }
-                    };
-                    timer.Start();
-                    Click(g, g.Rows.Count - 1, g.Cols.Count - 1, false, MouseButtons.Right);
-                }
-                Assert.Equal(1, raised);
-                Assert.False(dialog);
-                Assert.Equal(0, g.GetDetail(g.Rows.Count - 1, g.Cols.Count - 1).Rows.Count);
+                Assert.False(OpensDialog(() => Click(g, r, c, false, MouseButtons.Right)));
+                Assert.Equal(new[] { 1, 0 }, new[] { raised, g.GetDetail(r, c).Rows.Count });
             };
             Run(RegionByProduct, noDialog, TestData.Sales().Clone());
             Run(e =>
@@ -496,27 +447,25 @@ namespace C1.Win.FlexPivot.Tests
         public void ListOfObjectsAndDataViewSourcesArePivotedByTheirProperties()
         {
             var list = TestData.Sales().Rows.Cast<DataRow>()
-                .Select(r => new Sale { Region = (string)r["Region"], Product = (string)r["Product"], Sales = (double)r["Sales"] }).ToList();
+                .Select(r => new { Region = (string)r["Region"], Product = (string)r["Product"], Sales = (double)r["Sales"] }).ToList();
             Run(RegionByProduct, (g, e) =>
             {
                 Assert.Equal(new[] { "Region", "Product", "Sales" }, e.Fields.Select(f => f.Name));
-                Assert.Equal(130.0, g[2, 2]);
-                Assert.Equal(780.0, g[4, 4]);
+                Assert.Equal(new object[] { 130.0, 780.0 }, new[] { g[2, 2], g[4, 4] });
             }, list, true);
-            var view = new DataView(TestData.Sales(), "Region <> 'East'", "", DataViewRowState.CurrentRows);
             Run(RegionByProduct, (g, e) =>
             {
                 Assert.Equal(new[] { "Region", "North", "West", "Total" }, Column(g, 0));
-                Assert.Equal(560.0, g[3, 4]);
-                Assert.Equal(8, e.ItemCount);
-            }, view);
+                Assert.Equal(new object[] { 560.0, 8 }, new[] { g[3, 4], e.ItemCount });
+            }, new DataView(TestData.Sales(), "Region <> 'East'", "", DataViewRowState.CurrentRows));
         }
 
         [Fact]
-        public void ViewXmlRoundTripsToTheSameTextAndGridAfterOneNestedUpdate()
+        public void ViewXmlRoundTripsToTheSameTextAndGridInOneNestedUpdate()
         {
             string xml = null;
             string[] cells = null;
+            int updated = 0;
             Func<C1PivotEngine, string> write = e =>
             {
                 var sb = new StringBuilder();
@@ -541,24 +490,22 @@ namespace C1.Win.FlexPivot.Tests
             {
                 xml = write(e);
                 cells = all(g);
-                Assert.Equal("Mean by Region and Date and Product", e.GetViewTitle());
             });
-            int updated = 0;
             Run(e =>
             {
                 e.Updated += (s, a) => updated++;
                 e.BeginUpdate();
-                using (XmlReader xr = XmlReader.Create(new StringReader("<C1FlexPivotPage>" + xml.Substring(xml.IndexOf("?>") + 2) + "</C1FlexPivotPage>")))
+                using (XmlReader xr = XmlReader.Create(new StringReader("<C1FlexPivotPage>" + xml.Substring(xml.IndexOf("?>") + 2) + "<x/></C1FlexPivotPage>")))
                 {
                     xr.ReadToFollowing("C1PivotEngine");
                     e.ReadXml(xr.ReadSubtree());
+                    Assert.True(xr.ReadToFollowing("x"));
                 }
                 e.EndUpdate();
                 Assert.Equal(0, updated);
             }, (g, e) =>
             {
-                Assert.Equal(1, updated);
-                Assert.Equal(xml, write(e));
+                Assert.Equal(new object[] { 1, xml, "Mean by Region and Date and Product" }, new object[] { updated, write(e), e.GetViewTitle() });
                 Assert.Equal(cells, all(g));
             });
         }
