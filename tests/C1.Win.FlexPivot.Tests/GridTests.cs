@@ -180,17 +180,20 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Equal(g.GetCellRange(0, last, 1, last), g.GetMergedRange(1, last));
                 Assert.Equal(new object[] { 10.0, 1.0, 50.0, 2.0 }, new[] { 1, 2, 9, 10 }.Select(c => g[3, c]));
                 Assert.Equal(new object[] { "Total", 780.0, 12.0 }, new[] { 0, last - 1, last }.Select(c => g[6, c]));
+                e.Fields["Date"].Format = "yyyy";
+                Assert.Equal(new[] { "2024", "2024", "Subtotal", "Subtotal", "2024" }, HeaderRow(g, 1).Skip(1).Take(5));
             }, table);
         }
 
         [Fact]
         public void EverySubtotalKindAggregatesCellsAndTotalsAndFormatShows()
         {
-            // East x Apples (10, 40) and the grand total (10, 20 ... 120), in the order of Subtotal
+            // East x Apples (40, 10) and the grand total (120, 110 ... 10) read from a view sorted
+            // by Sales descending, in the order of Subtotal
             double[][] expected =
             {
-                new[] { 50, 780.0 }, new[] { 2, 12.0 }, new[] { 25, 65.0 }, new[] { 40, 120.0 }, new[] { 10, 10.0 }, new[] { 10, 10.0 },
-                new[] { 40, 120.0 }, new[] { 450, 1300.0 }, new[] { Math.Sqrt(450), Math.Sqrt(1300) }, new[] { 225, 14300 / 12.0 },
+                new[] { 50, 780.0 }, new[] { 2, 12.0 }, new[] { 25, 65.0 }, new[] { 40, 120.0 }, new[] { 10, 10.0 }, new[] { 40, 120.0 },
+                new[] { 10, 10.0 }, new[] { 450, 1300.0 }, new[] { Math.Sqrt(450), Math.Sqrt(1300) }, new[] { 225, 14300 / 12.0 },
                 new[] { 15, Math.Sqrt(14300 / 12.0) },
             };
             Run(RegionByProduct, (g, e) =>
@@ -206,7 +209,7 @@ namespace C1.Win.FlexPivot.Tests
                 g.Select(1, 1);
                 g.Copy();
                 Assert.Equal("Region\tApples\r\nEast\t0050\r\n", Clipboard.GetText());
-            });
+            }, new DataView(TestData.Sales(), "", "Sales DESC", DataViewRowState.CurrentRows));
         }
 
         [Fact]
