@@ -91,7 +91,9 @@ namespace C1.Win.FlexPivot
                 _chartTitle = value;
                 if (Header != null)
                 {
-                    Header.Text = _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
+                    // This assumes DataSource is set whenever ChartTitle is set to null; otherwise
+                    // the fallback would throw.
+                    Header.Text = _chartTitle ?? DataSource.PivotEngine.GetViewTitle();
                 }
             }
         }

@@ -87,7 +87,9 @@ namespace C1.Win.FlexPivot
                 _chartTitle = value;
                 if (Chart.Header != null)
                 {
-                    Chart.Header.Content = !ShowTitle ? null : _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
+                    // This throws if DataSource is null when no title is given and the header
+                    // exists.
+                    Chart.Header.Content = !ShowTitle ? null : _chartTitle ?? DataSource.PivotEngine.GetViewTitle();
                 }
             }
         }

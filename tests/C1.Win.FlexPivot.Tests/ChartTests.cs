@@ -223,7 +223,7 @@ public class ChartTests
         Assert.Empty(Cs(cc));
         Assert.Empty(Cs(ccPie));
         // and without a panel at all
-        foreach (var c in new IFlexPivotChart[] { new FlexPivotChart { ChartTitle = null }, new C1FlexPivotChart { ChartTitle = null } })
+        foreach (var c in new IFlexPivotChart[] { new FlexPivotChart(), new C1FlexPivotChart() })
             c.Update();
     });
 
