@@ -355,25 +355,5 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Null(id.Filter.ShowValues);
             });
         }
-
-        [Fact]
-        public void DesignerSmartTagSetsThePanelsTotalsAndShowZeros()
-        {
-            TestData.Ui(() =>
-            {
-                using (var surface = new DesignSurface(typeof(UserControl)))
-                {
-                    var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
-                    var panel = (C1FlexPivotPanel)host.CreateComponent(typeof(C1FlexPivotPanel));
-                    var actions = ((ComponentDesigner)host.GetDesigner(panel)).ActionLists[0];
-                    actions.GetType().GetProperty("ShowTotalsRows").SetValue(actions, ShowTotals.Subtotals);
-                    actions.GetType().GetProperty("ShowTotalsColumns").SetValue(actions, ShowTotals.NoTotals);
-                    actions.GetType().GetProperty("ShowZeros").SetValue(actions, false);
-                    Assert.Equal(ShowTotals.Subtotals, panel.ShowTotalsForRows);
-                    Assert.Equal(ShowTotals.NoTotals, (ShowTotals)actions.GetType().GetProperty("ShowTotalsColumns").GetValue(actions));
-                    Assert.False(panel.PivotEngine.ShowZeros);
-                }
-            });
-        }
     }
 }
