@@ -622,8 +622,9 @@ namespace C1.Win.FlexPivot
         /// <param name="xr">XmlReader object.</param>
         public void ReadXml(System.Xml.XmlReader xr)
         {
-            // This flag suppresses a rebuild after each of the six property sets; one rebuild
-            // follows when the read ends.
+            // This flag suppresses a rebuild after each of the six property sets. No rebuild
+            // happens when the read ends, because the next pivot Updated event or an Update call
+            // performs it.
             _isPivotUpdating = true;
             // The loop scans forward to the first C1FlexPivotChart element. It stops there, at the
             // element's end tag, or at the end of input. Attributes that are missing fall back to
@@ -646,7 +647,6 @@ namespace C1.Win.FlexPivot
                 }
             }
             _isPivotUpdating = false;
-            UpdateChart();
         }
 
         #endregion

@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -873,7 +874,17 @@ namespace C1.PivotEngine
             }
             finally
             {
-                EndUpdate();
+                // with a message loop, the recompute runs once the caller's whole read has ended
+                SynchronizationContext loop = SynchronizationContext.Current;
+                if (_updateCount == 1 && loop != null && loop.GetType() != typeof(SynchronizationContext))
+                {
+                    _updateCount--;
+                    loop.Post(_ => { if (_updateCount == 0 && _dirty) Refresh(); }, null);
+                }
+                else
+                {
+                    EndUpdate();
+                }
             }
         }
 

@@ -191,7 +191,8 @@ public class ChartTests
         var fpc = new FlexPivotChart { DataSource = panel };
         fpc.ReadXml(XmlReader.Create(new StringReader(xml)));
         Assert.Equal(xml, Xml(fpc.WriteXml));
-        // the chart on show is rebuilt once the read ends
+        // the read leaves the rebuild to the next Update call
+        fpc.Update();
         var fc = Fc(fpc);
         Assert.True(fc.ChartType == FT.Column && fc.Stacking == C1.Chart.Stacking.None && fc.Header.Content == null);
         Assert.True(fc.Legend.Position == Pos.Bottom && fc.Series.Count == 1 && !fc.AxisY.MajorGrid);
@@ -405,6 +406,7 @@ public class ChartTests
         // a view loaded while the chart is on show reaches the chart
         fp.ChartType = ChartType.Column;
         fp.ViewDefinition = fp.ViewDefinition.Replace("ChartType=\"Column\"", "ChartType=\"Area\"");
+        Application.DoEvents();
         Assert.Equal(FT.Area, Fc(fp.FlexPivotChart).ChartType);
         form.Dispose();
     });

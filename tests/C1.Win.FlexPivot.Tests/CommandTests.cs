@@ -251,7 +251,7 @@ namespace C1.Win.FlexPivot.Tests
         }
 
         [Fact]
-        public void SavedViewReloadsIntoTheSameView()
+        public void SavedViewReloadsIntoTheSameViewAsOneUndoStep()
         {
             Run(pg =>
             {
@@ -268,9 +268,26 @@ namespace C1.Win.FlexPivot.Tests
                 pg.Engine.ColumnFields.Clear();
                 pg["ChartType"] = ChartType.Bar;
                 pg["ShowZeros"] = true;
-                Modal(() => pg.Button("Load View").PerformClick(), FileDialog(path));
+                string before = pg.View;
+                int changes = pg.Changes;
+                Action load = () => { Modal(() => pg.Button("Load View").PerformClick(), FileDialog(path)); Application.DoEvents(); };
+                load();
                 Assert.Equal(saved, pg.View);
+                Assert.Equal(changes + 1, pg.Changes);
                 Assert.Equal(TestData.Sum(pg.Table, "East", "Apples"), pg.Grid[pg.Grid.Rows.Fixed, pg.Grid.Cols.Fixed]);
+                pg.Button("Undo").PerformClick();
+                Application.DoEvents();
+                Assert.Equal(before, pg.View);
+                pg.Button("Redo").PerformClick();
+                Application.DoEvents();
+                Assert.Equal(saved, pg.View);
+
+                // a file that differs only in its chart is a step too
+                pg.Click("Chart", "Chart Type", "Bar");
+                string bar = pg.View;
+                load();
+                pg.Button("Undo").PerformClick();
+                Assert.Equal(bar, pg.View);
                 File.Delete(path);
             });
         }
@@ -458,7 +475,8 @@ namespace C1.Win.FlexPivot.Tests
                 pg["ShowTitle"] = false;
                 Assert.Equal(1, pg.Changes);
                 pg.View = v0;
-                Assert.True(pg.Changes > 1);
+                Application.DoEvents();
+                Assert.Equal(2, pg.Changes);
                 Assert.Equal(v0, pg.View);
                 Assert.Throws<TargetInvocationException>(() => pg.View = "<C1FlexPivotPage><C1PivotEngine>");
             });
