@@ -105,8 +105,8 @@ namespace C1.Win.FlexPivot
         protected override void OnMouseDown(MouseEventArgs e)
         {
             int index = IndexFromPoint(e.Location);
-            if (e.Button == MouseButtons.Right && index >= 0)
-                SelectedIndex = index; // the context menu acts on the item under the mouse
+            if (e.Button == MouseButtons.Right)
+                SelectedIndex = index; // the context menu acts on the item under the mouse (none: no menu)
             base.OnMouseDown(e);
             _dragIndex = e.Button == MouseButtons.Left ? index : -1;
             _dragStart = e.Location;

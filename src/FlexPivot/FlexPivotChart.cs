@@ -1170,15 +1170,13 @@ namespace C1.Win.FlexPivot
             switch (ShowLegend)
             {
                 case ShowLegend.Automatic:
-                    // This sets the legend on _chart, not _pieChart, so the ShowLegend choice has
-                    // no effect on the pie.
-                    _chart.Legend.Position = colCount > 1 ? C1.Chart.Position.Bottom : C1.Chart.Position.None;
+                    _pieChart.Legend.Position = colCount > 1 ? C1.Chart.Position.Bottom : C1.Chart.Position.None;
                     break;
                 case ShowLegend.Always:
-                    _chart.Legend.Position = C1.Chart.Position.Bottom;
+                    _pieChart.Legend.Position = C1.Chart.Position.Bottom;
                     break;
                 case ShowLegend.Never:
-                    _chart.Legend.Position = C1.Chart.Position.None;
+                    _pieChart.Legend.Position = C1.Chart.Position.None;
                     break;
             }
 

@@ -182,6 +182,7 @@ namespace C1.Win.C1Command
     {
         private ContextMenuStrip _strip;
         private Font _font;
+        private object _theme;
 
         public Font Font
         {
@@ -195,6 +196,7 @@ namespace C1.Win.C1Command
             if (_strip == null)
             {
                 _strip = new ContextMenuStrip();
+                C1.Win.Themes.Theme.ApplyToStandIn(_strip, _theme);
             }
             OnPopup(EventArgs.Empty);
             CommandItems.Fill(_strip.Items, CommandLinks);
@@ -206,9 +208,14 @@ namespace C1.Win.C1Command
             _strip.Show(control, point);
         }
 
-        /// <summary>Accepts any theme object (or null); there is nothing to restyle.</summary>
+        /// <summary>Colours the menu from a theme object; null resets it.</summary>
         public void ThemeChanged(object theme)
         {
+            _theme = theme;
+            if (_strip != null)
+            {
+                C1.Win.Themes.Theme.ApplyToStandIn(_strip, theme);
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -208,7 +208,8 @@ namespace C1.Win.C1Command
                 }
                 _item.Text = cmd.Text;
                 _item.Image = cmd.Image;
-                _item.ToolTipText = string.IsNullOrEmpty(cmd.ToolTipText) ? cmd.Text.Replace("&", "") : cmd.ToolTipText;
+                // a toolbar button is named by its text where its command has no tooltip
+                _item.ToolTipText = string.IsNullOrEmpty(cmd.ToolTipText) && _onToolBar ? cmd.Text.Replace("&", "") : cmd.ToolTipText;
                 _item.Enabled = cmd.Enabled;
                 if (_onToolBar)
                 {

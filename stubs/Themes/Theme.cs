@@ -236,6 +236,13 @@ namespace C1.Win.Themes
             Theme t = theme as Theme;
             if (t != null && t.ApplyThemeToObject(c))
                 s_themed.Add(c, t);
+            // Mono's ToolStrip paints with colours of its own that hide Control's: copy them over
+            ToolStrip strip = c as ToolStrip;
+            if (strip != null)
+            {
+                strip.BackColor = c.BackColor;
+                strip.ForeColor = c.ForeColor;
+            }
         }
 
         private object Get(string path)

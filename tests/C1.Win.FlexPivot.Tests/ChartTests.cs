@@ -164,6 +164,22 @@ public class ChartTests
     });
 
     [Fact]
+    public void PieLegendFollowsShowLegend() => TestData.Ui(() =>
+    {
+        var fpc = new FlexPivotChart { DataSource = Panel(TestData.Sales()), ChartType = ChartType.Pie };
+        var pie = (FlexPie)fpc.Chart;
+        // automatic: a legend for three series, none for the single totals series
+        Assert.Equal(Pos.Bottom, pie.Legend.Position);
+        fpc.ChartTotals = true;
+        Assert.Equal(Pos.None, pie.Legend.Position);
+        fpc.ShowLegend = ShowLegend.Always;
+        Assert.Equal(Pos.Bottom, pie.Legend.Position);
+        fpc.ChartTotals = false;
+        fpc.ShowLegend = ShowLegend.Never;
+        Assert.Equal(Pos.None, pie.Legend.Position);
+    });
+
+    [Fact]
     public void MaxSeriesAndMaxPointsLimitBothCharts() => TestData.Ui(() =>
     {
         var fpc = new FlexPivotChart { DataSource = Panel(TestData.Sales(), "Date", "Region,Product"), ChartType = ChartType.Column };

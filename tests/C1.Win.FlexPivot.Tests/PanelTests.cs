@@ -52,10 +52,12 @@ namespace C1.Win.FlexPivot.Tests
                 string.Join("|", Enumerable.Range(0, grid.Cols.Count).Select(c => grid.GetDataDisplay(r, c)))));
         }
 
-        // A mouse press on an item of a list, at x (a press on the check box when x is small).
+        // A mouse press on an item of a list, at x (a press on the check box when x is small), or
+        // below the last item when item is the count.
         private static void Press(C1FlexPivotFieldListBox list, int item, int x = 60, MouseButtons button = MouseButtons.Left)
         {
-            var args = new object[] { new MouseEventArgs(button, 1, x, list.GetItemRectangle(item).Y + list.ItemHeight / 2, 0) };
+            int y = item < list.Items.Count ? list.GetItemRectangle(item).Y + list.ItemHeight / 2 : list.ItemHeight * list.Items.Count + 5;
+            var args = new object[] { new MouseEventArgs(button, 1, x, y, 0) };
             typeof(Control).GetMethod("OnMouseDown", Private).Invoke(list, args);
             typeof(Control).GetMethod("OnMouseUp", Private).Invoke(list, args);
         }
@@ -186,13 +188,16 @@ namespace C1.Win.FlexPivot.Tests
         }
 
         // A right press on an item of an area list, then the context menu opened on the list: the
-        // enabled items' texts, after clicking the item with the text given (if any).
+        // enabled items' texts, after clicking the item with the text given (if any); null when
+        // no menu opens.
         private static string Menu(C1FlexPivotPanel panel, C1FlexPivotFieldListBox list, int item, string click)
         {
             var menu = Get<ContextMenuStrip>(panel, "_menu");
             Press(list, item, 60, MouseButtons.Right);
             // WM_CONTEXTMENU from the keyboard (lParam -1): the list opens its menu, as on a right click
             typeof(Control).GetMethod("WndProc", Private).Invoke(list, new object[] { Message.Create(list.Handle, 0x7B, list.Handle, (IntPtr)(-1)) });
+            if (!menu.Visible)
+                return null;
             string enabled = string.Join(",", menu.Items.OfType<ToolStripMenuItem>().Where(i => i.Enabled).Select(i => i.Text));
             if (click != null)
                 menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == click).PerformClick();
@@ -221,6 +226,19 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Empty(panel.PivotEngine.ColumnFields);
                 Assert.False(panel.PivotEngine.Fields["Date"].IsActive);
                 Assert.Equal("Product|Region|Sales", Cells(grid).Split('\n')[0]);
+            });
+        }
+
+        [Fact]
+        public void RightClickBelowTheLastFieldOpensNoMenu()
+        {
+            WithPanel((panel, grid) =>
+            {
+                ShowView(panel, "Region,Product", "", "Sales");
+                var rows = List(panel, "_rows");
+                rows.SelectedIndex = 1;
+                Assert.Null(Menu(panel, rows, 2, "Remove Field"));
+                Assert.Equal("Region,Product", Names(panel.PivotEngine.RowFields));
             });
         }
 
