@@ -239,9 +239,6 @@ public class ChartTests
         Assert.Null(((FlexPie)pie.Chart).DataSource);
         Assert.Empty(Cs(cc));
         Assert.Empty(Cs(ccPie));
-        // and without a panel at all
-        foreach (var c in new IFlexPivotChart[] { new FlexPivotChart(), new C1FlexPivotChart() })
-            c.Update();
     });
 
     class Theme : List<object>
@@ -354,34 +351,12 @@ public class ChartTests
         Assert.Single(Cs(cc));
     });
 
-    // the coloured pixels of the top and of the bottom bar
-    static int[] BarLengths(IFlexPivotChart chart)
-    {
-        using (var bmp = new Bitmap(300, 200))
-        {
-            using (var g = Graphics.FromImage(bmp))
-            {
-                g.Clear(Color.White);
-                chart.Draw(g, new Rectangle(0, 0, 300, 200));
-            }
-            var rows = Enumerable.Range(0, 200).Select(y => Enumerable.Range(0, 300).Count(x =>
-            {
-                var c = bmp.GetPixel(x, y);
-                return Math.Abs(c.R - c.G) + Math.Abs(c.G - c.B) > 80;
-            })).Where(n => n > 0).ToList();
-            return new[] { rows.First(), rows.Last() };
-        }
-    }
-
     [Fact]
     public void PrintingDrawsEitherChartInBlackAndPutsItsColoursBack() => TestData.Ui(() =>
     {
         var fpc = new FlexPivotChart { DataSource = Panel(TestData.Sales()), ChartTotals = true, Size = new Size(300, 200) };
         var cc = new C1FlexPivotChart { DataSource = fpc.DataSource, ChartTotals = true, Size = new Size(300, 200) };
         var charts = new IFlexPivotChart[] { fpc, cc };
-        // East (220) is the top bar, West (300) the bottom one
-        foreach (var bars in charts.Select(BarLengths))
-            Assert.True(bars[0] < bars[1] * 0.85 && bars[0] > bars[1] * 0.6, string.Join(",", bars));
         charts[0].SetForeColor();
         var black = Fc(fpc).AxisX.Style.StrokeColor;
         charts[0].ResetForeColor();

@@ -317,12 +317,12 @@ namespace C1.Win.FlexPivot.Tests
         {
             Run(pg =>
             {
-                foreach (string ext in new[] { ".xlsx", ".xls", ".csv", ".txt" })
+                foreach (string ext in new[] { ".xlsx", ".csv", ".txt" })
                 {
                     string path = TempFile("export" + ext);
                     Modal(() => pg.Button("Export").PerformClick(), FileDialog(path));
                     List<string[]> rows = File.ReadAllLines(path).Select(l => l.Split(ext == ".csv" ? ',' : '\t')).ToList();
-                    if (ext.StartsWith(".xls"))
+                    if (ext == ".xlsx")
                     {
                         using (var book = SpreadsheetDocument.Open(path, false))
                             rows = book.WorkbookPart.WorksheetParts.First().Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Row>()

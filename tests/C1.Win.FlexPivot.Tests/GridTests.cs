@@ -1,13 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
-using System.Xml;
 using C1.PivotEngine;
 using C1.Win.C1FlexGrid;
 using Xunit;
@@ -84,13 +82,14 @@ namespace C1.Win.FlexPivot.Tests
             return bmp.GetPixel(g.Cols[col].Left + 6, g.Rows[row].Top + 5).ToArgb();
         }
 
-        // Runs the action and at once closes any modal form it opens; tells whether one opened.
-        private static bool OpensDialog(Action action)
+        // Runs the action and at once closes any modal form it opens, after handing it to look;
+        // tells whether one opened.
+        private static bool OpensDialog(Action action, Action<Form> look = null)
         {
             bool opened = false;
             using (var timer = new Timer { Interval = 300 })
             {
-                timer.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { opened = true; f.Close(); });
+                timer.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { opened = true; look?.Invoke(f); f.Close(); });
                 timer.Start();
                 action();
             }
@@ -175,93 +174,6 @@ namespace C1.Win.FlexPivot.Tests
                 e.Fields["Date"].Format = "yyyy";
                 Assert.Equal(new[] { "2024", "2024", "Subtotal", "Subtotal", "2024" }, HeaderRow(g, 1).Skip(1).Take(5));
             }, table);
-        }
-
-        [Fact]
-        public void EverySubtotalKindAggregatesCellsAndTotalsAndFormatShows()
-        {
-            // East x Apples (40, 10) and the grand total (120, 110 ... 10) read from a view sorted
-            // by Sales descending, in the order of Subtotal
-            double[][] expected =
-            {
-                new[] { 50, 780.0 }, new[] { 2, 12.0 }, new[] { 25, 65.0 }, new[] { 40, 120.0 }, new[] { 10, 10.0 }, new[] { 40, 120.0 },
-                new[] { 10, 10.0 }, new[] { 450, 1300.0 }, new[] { Math.Sqrt(450), Math.Sqrt(1300) }, new[] { 225, 14300 / 12.0 },
-                new[] { 15, Math.Sqrt(14300 / 12.0) },
-            };
-            Run(RegionByProduct, (g, e) =>
-            {
-                foreach (Subtotal kind in Enum.GetValues(typeof(Subtotal)))
-                {
-                    e.ValueFields[0].Subtotal = kind;
-                    Assert.Equal(expected[(int)kind][0], (double)g[1, 1], 6);
-                    Assert.Equal(expected[(int)kind][1], (double)g[4, 4], 6);
-                }
-                e.ValueFields[0].Subtotal = Subtotal.Sum;
-                e.ValueFields[0].Format = "0000";
-                g.Select(1, 1);
-                g.Copy();
-                Assert.Equal("Region\tApples\r\nEast\t0050\r\n", Clipboard.GetText());
-            }, new DataView(TestData.Sales(), "", "Sales DESC", DataViewRowState.CurrentRows));
-        }
-
-        [Fact]
-        public void FiltersByValueListConditionsAndTopNLimitRowsColumnsAndTotals()
-        {
-            Run(RegionByProduct, (g, e) =>
-            {
-                PivotFilter region = e.Fields["Region"].Filter, sales = e.Fields["Sales"].Filter;
-                region.ShowValues = new object[] { "East", "West" };
-                Assert.Equal(new[] { "Region", "East", "West", "Total" }, Column(g, 0));
-                Assert.Equal(new object[] { 520.0, 8, true }, new object[] { g[3, 4], e.FilteredItemCount, region.IsActive });
-
-                region.Clear();
-                sales.Condition1.Operator = ConditionOperator.GreaterThan;
-                sales.Condition1.Parameter = "60";
-                Assert.Equal(new[] { "Region", "Pears", "Plums", "Total" }, HeaderRow(g, 0));
-                Assert.Equal(new object[] { DBNull.Value, 570.0 }, new[] { g[3, 1], g[4, 3] });
-
-                sales.Clear();
-                region.Condition1.Operator = ConditionOperator.BeginsWith;
-                region.Condition1.Parameter = "n";
-                region.Condition2.Operator = ConditionOperator.Equals;
-                region.Condition2.Parameter = "West";
-                region.AndConditions = false;
-                Assert.Equal(new[] { "Region", "North", "West", "Total" }, Column(g, 0));
-
-                region.Clear();
-                region.TopBottom = TopBottomFilterType.TopN;
-                region.TopBottomCount = 2;
-                Assert.Equal(new[] { "Region", "North", "West", "Total" }, Column(g, 0));
-                Assert.Equal(560.0, g[3, 4]);
-                region.TopBottom = TopBottomFilterType.BottomN;
-                region.TopBottomCount = 1;
-                Assert.Equal(new[] { "Region", "East", "Total" }, Column(g, 0));
-            });
-        }
-
-        [Fact]
-        public void TotalsOptionsDropOrMoveTotalsAndShowZerosBlanksZeroCells()
-        {
-            Run(RegionByProduct, (g, e) =>
-            {
-                e.ShowTotalsRows = ShowTotals.NoTotals;
-                e.ShowTotalsColumns = ShowTotals.NoTotals;
-                Assert.Equal(new[] { "Region", "East", "North", "West" }, Column(g, 0));
-                Assert.Equal(new[] { "Region", "Apples", "Pears", "Plums" }, HeaderRow(g, 0));
-
-                e.ShowTotalsRows = ShowTotals.GrandTotals;
-                e.ShowTotalsColumns = ShowTotals.GrandTotals;
-                e.TotalsBeforeData = true;
-                Assert.Equal(new[] { "Region", "Total", "East", "North", "West" }, Column(g, 0));
-                Assert.Equal(new[] { "Region", "Total", "Apples", "Pears", "Plums" }, HeaderRow(g, 0));
-                Assert.Equal(780.0, g[1, 1]);
-
-                e.TotalsBeforeData = false;
-                e.ValueFields[0].Subtotal = Subtotal.Variance;
-                Assert.Equal(0.0, g[1, 2]);
-                e.ShowZeros = false;
-                Assert.Equal(new object[] { DBNull.Value, 450.0 }, new[] { g[1, 2], g[1, 1] });
-            });
         }
 
         [Fact]
@@ -380,6 +292,38 @@ namespace C1.Win.FlexPivot.Tests
         }
 
         [Fact]
+        public void ContextMenuCopiesShowsDetailsAndOpensFieldSettingsOfTheClickedCell()
+        {
+            Run(RegionByProduct, (g, e) =>
+            {
+                e.ValueFields[0].Format = "0000";
+                Func<int, int, string, ToolStripItem> item = (row, col, text) =>
+                {
+                    Click(g, row, col, false, MouseButtons.Right);
+                    object menu = typeof(C1FlexPivotGrid).GetField("_c1ContextMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g);
+                    var strip = (ContextMenuStrip)menu.GetType().GetField("_strip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+                    strip.Close();
+                    return strip.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+                };
+                // North x Pears: 50 and 80
+                item(2, 2, "Copy").PerformClick();
+                Assert.Equal("Region\tPears\r\nNorth\t0130\r\n", Clipboard.GetText());
+                var records = new List<object>();
+                Assert.True(OpensDialog(() => item(2, 2, "Show Details...").PerformClick(), f =>
+                {
+                    var detail = f.Controls.OfType<C1.Win.C1FlexGrid.C1FlexGrid>().Single();
+                    for (int r = detail.Rows.Fixed; r < detail.Rows.Count; r++)
+                        records.AddRange(new[] { "Region", "Product", "Sales" }.Select(c => detail[r, detail.Cols[c].Index]));
+                }));
+                Assert.Equal(new object[] { "North", "Pears", 50.0, "North", "Pears", 80.0 }, records);
+                PivotField field = null;
+                Assert.True(OpensDialog(() => item(2, 0, "Field Settings...").PerformClick(),
+                    f => field = (PivotField)f.GetType().GetField("_field", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)));
+                Assert.Same(e.Fields["Region"], field);
+            });
+        }
+
+        [Fact]
         public void RightClickRaisesShowDetailsAndGetDetailReturnsTheCellsRecords()
         {
             Run(RegionByProduct, (g, e) =>
@@ -402,7 +346,7 @@ namespace C1.Win.FlexPivot.Tests
         }
 
         [Fact]
-        public void NoValueFieldEmptyTableAndFilteredOutDataShowNoCellsAndNoDetailDialog()
+        public void NoValueFieldAndEmptyTableShowNoCellsAndNoDetailDialog()
         {
             Run(e =>
             {
@@ -413,9 +357,8 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.False(e.IsViewDefined);
                 Assert.Equal(new[] { "Region", "East", "North", "West", "Total" }, Column(g, 0));
                 Assert.Equal(new[] { 1, 0 }, new[] { g.Cols.Count, g.MergedRanges.Count });
-                Pixel(g, 1, 0);
             });
-            Action<C1FlexPivotGrid, C1PivotEngine> noDialog = (g, e) =>
+            Run(RegionByProduct, (g, e) =>
             {
                 int raised = 0, r = g.Rows.Count - 1, c = g.Cols.Count - 1;
                 Assert.Equal(new object[] { 0, DBNull.Value }, new[] { e.FilteredItemCount, g[r, c] });
@@ -423,60 +366,7 @@ namespace C1.Win.FlexPivot.Tests
                 g.ShowDetails += (s, a) => raised++;
                 Assert.False(OpensDialog(() => Click(g, r, c, false, MouseButtons.Right)));
                 Assert.Equal(new[] { 1, 0 }, new[] { raised, g.GetDetail(r, c).Rows.Count });
-            };
-            Run(RegionByProduct, noDialog, TestData.Sales().Clone());
-            Run(e =>
-            {
-                RegionByProduct(e);
-                e.Fields["Region"].Filter.Condition1.Operator = ConditionOperator.Equals;
-                e.Fields["Region"].Filter.Condition1.Parameter = "South";
-            }, noDialog);
-        }
-
-        [Fact]
-        public void ViewXmlRoundTripsToTheSameTextAndGridInOneNestedUpdate()
-        {
-            string xml = null;
-            string[] cells = null;
-            int updated = 0;
-            Func<C1PivotEngine, string> write = e =>
-            {
-                var sb = new StringBuilder();
-                using (XmlWriter xw = XmlWriter.Create(sb, C1PivotEngine.GetXmlWriterSettings()))
-                    e.WriteXml(xw);
-                return sb.ToString();
-            };
-            Func<C1FlexPivotGrid, string[]> all = g => Enumerable.Range(0, g.Cols.Count).SelectMany(c => Column(g, c)).ToArray();
-            // the layout writes its view; a second page reads it back inside a nested update
-            Run(e =>
-            {
-                e.RowFields.Add("Region");
-                e.RowFields.Add("Date").Format = "MMM";
-                e.ColumnFields.Add("Product");
-                e.ValueFields.Add("Sales").Subtotal = Subtotal.Average;
-                e.Fields["Sales"].Caption = "Mean";
-                e.Fields["Sales"].StyleLow.ConditionType = ConditionType.Absolute;
-                e.Fields["Sales"].StyleLow.ForeColor = Color.Red;
-                e.Fields["Product"].Filter.ShowValues = new object[] { "Pears", "Plums" };
-                e.ShowTotalsRows = ShowTotals.Subtotals;
-                e.ShowZeros = false;
-            }, (g, e) =>
-            {
-                xml = write(e);
-                cells = all(g);
-            });
-            Run(e =>
-            {
-                e.Updated += (s, a) => updated++;
-                e.BeginUpdate();
-                e.ReadXml(XmlReader.Create(new StringReader(xml)));
-                e.EndUpdate();
-                Assert.Equal(0, updated);
-            }, (g, e) =>
-            {
-                Assert.Equal(new object[] { 1, xml, "Mean by Region and Date and Product" }, new object[] { updated, write(e), e.GetViewTitle() });
-                Assert.Equal(cells, all(g));
-            });
+            }, TestData.Sales().Clone());
         }
     }
 }

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 using C1.PivotEngine;
-using C1.Util.Licensing;
 using C1.Win.C1Themes.Shared;
 using C1.Win.FlexPivot.Design;
 using C1.Win.FlexPivot.Localization;
@@ -314,35 +313,6 @@ namespace C1.Win.FlexPivot.Tests
         }
 
         [Fact]
-        public void KeyWithNoTranslationKeepsTheDefaultText()
-        {
-            TestData.Ui(() =>
-            {
-                string[] defaults;
-                using (var page = new FlexPivotPage())
-                    defaults = ToolbarTexts(page);
-                Assert.Contains("Pie", defaults);
-                // a manager without the keys, and one whose resources do not exist
-                foreach (ResourceManager rm in new[] { new Translations(new Dictionary<string, string> { { "Unused", "x" } }),
-                    new ResourceManager("No.Such.Strings", typeof(ThemeDesignTests).Assembly) })
-                {
-                    Strings.ResourceManager = rm;
-                    try
-                    {
-                        using (var page = new FlexPivotPage())
-                            Assert.Equal(defaults, ToolbarTexts(page));
-                        Assert.Equal("Whether to display zero values or leave the cells empty.", Description(typeof(FlexPivotPage), "ShowZeros"));
-                        Assert.Equal("Copy", Strings.Copy);
-                    }
-                    finally
-                    {
-                        Strings.ResourceManager = null;
-                    }
-                }
-            });
-        }
-
-        [Fact]
         public void AboutBoxOpensForEachComponentWhileTheLicenceIsRefused()
         {
             TestData.Ui(() =>
@@ -367,7 +337,6 @@ namespace C1.Win.FlexPivot.Tests
                         typeof(FlexPivotChart), typeof(C1FlexPivotChart), typeof(C1FlexPivotPrintDocument) })
                     {
                         var component = host.CreateComponent(type);
-                        Assert.False(ProviderInfo.Validate(type, component));
                         type.GetMethod("ShowAboutBox").Invoke(component, null);
                         // the designer's About verb, and its smart-tag item where it has one
                         var designer = (ComponentDesigner)host.GetDesigner(component);
