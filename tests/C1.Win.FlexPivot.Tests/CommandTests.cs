@@ -350,7 +350,7 @@ namespace C1.Win.FlexPivot.Tests
                 Func<string> state = () => (undo.Enabled ? "U" : "-") + (redo.Enabled ? "R" : "-");
                 Assert.Equal("--", state());
                 string v0 = pg.View;
-                // one step changing both sections: restoring it raises a change half way through
+                // one step changing both sections, restored as a whole
                 pg["Stacked"] = false;
                 pg.Click("Grid", "Show Zeros");
                 string v1 = pg.View;
