@@ -91,9 +91,8 @@ namespace C1.Win.FlexPivot
                 _chartTitle = value;
                 if (Header != null)
                 {
-                    // This assumes DataSource is set whenever ChartTitle is set to null; otherwise
-                    // the fallback would throw.
-                    Header.Text = _chartTitle ?? DataSource.PivotEngine.GetViewTitle();
+                    // A null title falls back to the view title, or to no text without a DataSource.
+                    Header.Text = _chartTitle ?? DataSource?.PivotEngine.GetViewTitle();
                 }
             }
         }
@@ -383,13 +382,12 @@ namespace C1.Win.FlexPivot
         /// <param name="e">An <see cref="T:System.EventArgs"/> that contains the event data.</param>
         protected override void OnVisibleChanged(EventArgs e)
         {
-            // Only a chart with pending changes is rebuilt here. This method does not call the
-            // base implementation, so VisibleChanged handlers registered on this control are not
-            // raised from here.
+            // Only a chart with pending changes is rebuilt here.
             if (Visible && _dirty)
             {
                 UpdateChart();
             }
+            base.OnVisibleChanged(e);
         }
 
         void Chart_SizeChanged(object sender, EventArgs e)
@@ -474,7 +472,7 @@ namespace C1.Win.FlexPivot
         /// <param name="path">XML file path.</param>
         public void ReadXml(string path)
         {
-            using (var fs = new FileStream(path, FileMode.Open))
+            using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 // The reader is not disposed here; the using block closes only the stream.
                 XmlReader xr = XmlReader.Create(fs);
@@ -505,8 +503,7 @@ namespace C1.Win.FlexPivot
                     ShowGridLines = XmlHelper.GetBoolAttribute(xr, "ShowGridLines", true);
                     Stacked = XmlHelper.GetBoolAttribute(xr, "Stacked", true);
                     ChartTotals = XmlHelper.GetBoolAttribute(xr, "ChartTotals", false);
-                    done = true;
-                    continue;
+                    break;
                 }
 
                 if (xr.NodeType == XmlNodeType.EndElement && xr.Name == "C1FlexPivotChart")
@@ -893,6 +890,7 @@ namespace C1.Win.FlexPivot
                 ChartArea.AxisX.ScrollBar.Scale = 1;
                 ChartArea.AxisX.ScrollBar.Visible = false;
             }
+            g.Dispose();
         }
         #endregion
 

@@ -176,9 +176,9 @@ namespace C1.Win.FlexPivot
 
                 //Return directly if possible
                 DataView dv = pe.GetDetail(drv.Row, dc) as DataView;
-                // When the engine returns a DataView, its table is returned directly. Otherwise a
-                // table is built row by row from the detail items.
-                if (dv != null) return dv.Table;
+                // When the engine returns a DataView, a table of the rows in that view is returned.
+                // Otherwise a table is built row by row from the detail items.
+                if (dv != null) return dv.ToTable();
 
                 DataTable table = pe.GetDataTable(false);
                 foreach (object o in pe.GetDetail(drv.Row, dc))
@@ -407,9 +407,9 @@ namespace C1.Win.FlexPivot
         }
         private bool isDarkColor(Color color)
         {
-           // A color counts as dark if any channel, or alpha, is at most 128. For example, pure
-           // red (255,0,0) counts as dark.
-           return (color.R <= 128 || color.G <= 128 || color.B <= 128 || color.A <= 128)?true:false;
+           // A color counts as dark if its brightness is at most one half, or its alpha at most
+           // 128. For example, pure red (255,0,0) counts as dark, light yellow (255,255,128) not.
+           return (color.GetBrightness() <= 0.5f || color.A <= 128)?true:false;
         }
         #endregion
 
@@ -1565,6 +1565,7 @@ namespace C1.Win.FlexPivot
             }
 
             form.ShowDialog(this);
+            form.Dispose();
         }
         #endregion
 
@@ -1779,8 +1780,9 @@ namespace C1.Win.FlexPivot
                 "C1.Win.FlexPivot.Resources." + _kpiTheme + "." + res + ".png"))
             {
                 // A missing resource yields a null image in that slot, and no icon is drawn for
-                // that sign.
-                return (imgStream != null) ? Image.FromStream(imgStream) : null;
+                // that sign. The image is copied, as one read from a stream needs the stream open.
+                if (imgStream == null) return null;
+                using (Image img = Image.FromStream(imgStream)) return new Bitmap(img);
             }            
         }
         #endregion

@@ -844,11 +844,12 @@ namespace C1.Win.FlexPivot
                 }
 
                 // Only a command the user could click is fired, so hiding the buttons or disabling
-                // undo also disables the shortcut. The key still goes to the base handler
-                // afterwards, and its result is returned.
+                // undo also disables the shortcut. A fired key is handled; any other goes to the
+                // base handler, and its result is returned.
                 if (cmd != null && cmd.Visible && cmd.Enabled)
                 {
                     cmd.PerformClick();
+                    return true;
                 }
             }
 
@@ -1122,7 +1123,7 @@ namespace C1.Win.FlexPivot
         {
             // FileMode.Open requires the file to exist. Errors propagate to the caller, and the
             // Load command shows them in a message box.
-            using (FileStream fs = new FileStream(path, FileMode.Open))
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 XmlReader xr = XmlReader.Create(fs);
                 ReadXml(xr);

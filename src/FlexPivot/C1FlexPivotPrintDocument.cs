@@ -485,7 +485,7 @@ namespace C1.Win.FlexPivot
         /// <param name="path">The file path to load from.</param>
         public void ReadXml(string path)
         {
-            using (var fs = new FileStream(path, FileMode.Open))
+            using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 var xr = XmlReader.Create(fs);
                 ReadXml(xr);
@@ -683,6 +683,7 @@ namespace C1.Win.FlexPivot
                     gr.DrawString(a[2], font, Brushes.Black, rc, fmt);
                     height = Math.Max(height, (int)gr.MeasureString(a[2], font, rc.Width).Height);
                 }
+                fmt.Dispose();
             }
             return height;
         }

@@ -26,8 +26,7 @@ namespace C1.Win.FlexPivot
         }
 
         /// <summary>
-        /// Setting a list rebuilds the nodes from it; setting null clears them. Nodes are added
-        /// without clearing first, so a second non-null assignment appends to the existing ones.
+        /// Setting a list rebuilds the nodes from it; setting null clears them.
         /// </summary>
         public IList DataSource
         {
@@ -46,6 +45,7 @@ namespace C1.Win.FlexPivot
                     return;
                 }
 
+                Nodes.Clear();
                 CreateNodes(Nodes, _dataSource);
             }
         }
@@ -198,14 +198,14 @@ namespace C1.Win.FlexPivot
         }
 
         /// <summary>
-        /// Space toggles the selected leaf only; parents have no checkbox.
+        /// Space toggles the selected leaf only, if it holds a field; parents have no checkbox.
         /// </summary>
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
 
             if (e.KeyChar == ' ' && SelectedNode != null &&
-                SelectedNode.Nodes.Count == 0)
+                SelectedNode.Nodes.Count == 0 && SelectedNode.Tag != null)
             {
                 // Indeterminate counts as not checked, so Space moves it to Checked.
                 bool check = (this.GetObjectCheckState(SelectedNode.Tag)
@@ -216,9 +216,9 @@ namespace C1.Win.FlexPivot
 
         protected override void OnDrawNode(DrawTreeNodeEventArgs e)
         {
-            // Parents fall back to default drawing, which is why they show no checkbox or filter
-            // marker.
-            if (e.Node.Nodes.Count > 0)
+            // Parents and nodes without a field fall back to default drawing, which is why they
+            // show no checkbox or filter marker.
+            if (e.Node.Nodes.Count > 0 || e.Node.Tag == null)
             {
                 e.DrawDefault = true;
                 return;
@@ -278,7 +278,7 @@ namespace C1.Win.FlexPivot
             if (e.Button == MouseButtons.Left)
             {
                 // Not sure why we get this event when dragging. See 34225.
-                if (e.Node.Nodes.Count == 0)
+                if (e.Node.Nodes.Count == 0 && e.Node.Tag != null)
                 {
                     var p = new Point(e.X, e.Y);
                     if (this.GetCheckBoxRectangle(e.Node.Bounds, false).Contains(p))

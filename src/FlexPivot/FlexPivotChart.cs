@@ -528,6 +528,12 @@ namespace C1.Win.FlexPivot
             {
                 _flexPivotPanel.Updated -= _pivot_Updated;
             }
+            if (disposing)
+            {
+                // Only the chart on show is in Controls, so both are disposed here.
+                _chart.Dispose();
+                _pieChart?.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -547,6 +553,7 @@ namespace C1.Win.FlexPivot
             {
                 UpdateChart();
             }
+            base.OnVisibleChanged(e);
         }
 
         private void Chart_SizeChanged(object sender, EventArgs e)
@@ -609,7 +616,7 @@ namespace C1.Win.FlexPivot
         /// <param name="path">Path to the file.</param>
         public void ReadXml(string path)
         {
-            using (var stream = new FileStream(path, FileMode.Open))
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 var xr = System.Xml.XmlReader.Create(stream);
                 ReadXml(xr);
@@ -639,7 +646,7 @@ namespace C1.Win.FlexPivot
                     ShowGridLines = XmlHelper.GetBoolAttribute(xr, "ShowGridLines", true);
                     Stacked = XmlHelper.GetBoolAttribute(xr, "Stacked", true);
                     ChartTotals = XmlHelper.GetBoolAttribute(xr, "ChartTotals", false);
-                    done = true;
+                    break;
                 }
                 if (xr.NodeType == System.Xml.XmlNodeType.EndElement && xr.Name == "C1FlexPivotChart")
                 {
@@ -1028,8 +1035,7 @@ namespace C1.Win.FlexPivot
 
             // generate the scrollbar if needed
             double dim = 0;
-            // This Graphics object is never disposed, and label sizes are fixed guesses, not
-            // measured from text.
+            // Label sizes are fixed guesses, not measured from text.
             Graphics g = CreateGraphics();
             SizeF txtSz = new SizeF(40, 20);
             double txtSzTotal = 0;
@@ -1099,6 +1105,7 @@ namespace C1.Win.FlexPivot
                 RemoveScrollbar(false);
                 RemoveScrollbar(true);
             }
+            g.Dispose();
         }
 
         private void RemoveScrollbar(bool y)

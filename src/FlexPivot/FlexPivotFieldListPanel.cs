@@ -440,8 +440,8 @@ namespace C1.Win.FlexPivot
 		protected override void OnDoubleClick(EventArgs e)
 		{
 			// Only leaf nodes toggle, because parent nodes group fields rather than hold one. A
-			// leaf's Tag must be a PivotEngine.PivotField.
-			if (this.SelectedNode != null && this.SelectedNode.Nodes.Count == 0)
+			// leaf's Tag is a PivotEngine.PivotField, or null when it holds no field.
+			if (this.SelectedNode != null && this.SelectedNode.Nodes.Count == 0 && this.SelectedNode.Tag != null)
 			{
 				PivotEngine.PivotField pf = this.SelectedNode.Tag as PivotEngine.PivotField;
 				pf.IsActive = !pf.IsActive;

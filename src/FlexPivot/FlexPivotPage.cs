@@ -940,6 +940,7 @@ namespace C1.Win.FlexPivot
                 if (cmd != null && cmd.Visible && cmd.Enabled)
                 {
                     cmd.PerformClick();
+                    return true;
                 }
             }
 
@@ -1274,7 +1275,7 @@ namespace C1.Win.FlexPivot
         {
             // A missing file throws FileNotFoundException; the open command turns any exception
             // here into a message box.
-            using (FileStream fs = new FileStream(path, FileMode.Open))
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 XmlReader xr = XmlReader.Create(fs);
                 ReadXml(xr);

@@ -63,6 +63,7 @@ namespace C1.Win.FlexPivot
 			{
 				Rectangle r = GetRenderRectangle(e, img);
 				e.Graphics.DrawImage(img, r);
+				img.Dispose();
 			}
 
 			// advance to next page

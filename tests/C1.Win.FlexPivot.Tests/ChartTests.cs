@@ -217,12 +217,23 @@ public class ChartTests
         var src = new C1FlexPivotChart { ChartType = ChartType.Scatter, ColorGeneration = CC.ColorGeneration.Ocean, ShowTitle = false, ShowLegend = ShowLegend.Never, ShowGridLines = false, Stacked = false, ChartTotals = true };
         src.WriteXml(path);
         var cc = new C1FlexPivotChart { DataSource = panel };
-        cc.ReadXml(path);
+        // the file may be open for reading elsewhere
+        using (File.OpenRead(path))
+            cc.ReadXml(path);
         File.Delete(path);
         Assert.Equal(Xml(src.WriteXml), Xml(cc.WriteXml));
         Assert.Equal(CC.ColorGeneration.Ocean, ((CC.C1Chart)cc).ColorGeneration);
         Assert.Equal(Color.Transparent, Assert.Single(Cs(cc)).LineStyle.Color);
         Assert.False(cc.Header.Visible || cc.Legend.Visible || cc.ChartArea.AxisY.GridMajor.Visible);
+
+        // in a larger document each read stops at its chart's element and leaves the rest to the caller
+        string el = xml.Substring(xml.IndexOf("<C1FlexPivotChart"));
+        var xr = XmlReader.Create(new StringReader("<Charts>" + el.Replace("Column", "Area") + el + "</Charts>"));
+        fpc.ReadXml(xr);
+        xr.Read();
+        cc.ReadXml(xr);
+        Assert.Equal(new[] { ChartType.Area, ChartType.Column }, new[] { fpc.ChartType, cc.ChartType });
+        Assert.False(xr.EOF);
     });
 
     [Fact]
@@ -349,6 +360,12 @@ public class ChartTests
         cc.Update();
         Assert.Equal(new[] { 3, -1 }, events);
         Assert.Single(Cs(cc));
+        // hiding either chart raises its VisibleChanged
+        var hidden = new List<object>();
+        fpc.VisibleChanged += (s, e) => hidden.Add(s);
+        cc.VisibleChanged += (s, e) => hidden.Add(s);
+        fpc.Visible = cc.Visible = false;
+        Assert.Equal(new object[] { cc, fpc }, hidden);
     });
 
     [Fact]

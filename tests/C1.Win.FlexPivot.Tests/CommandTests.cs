@@ -270,7 +270,8 @@ namespace C1.Win.FlexPivot.Tests
                 pg["ShowZeros"] = true;
                 string before = pg.View;
                 int changes = pg.Changes;
-                Action load = () => { Modal(() => pg.Button("Load View").PerformClick(), FileDialog(path)); Application.DoEvents(); };
+                // the file is open for reading elsewhere, as a read-only file would be
+                Action load = () => { using (File.OpenRead(path)) Modal(() => pg.Button("Load View").PerformClick(), FileDialog(path)); Application.DoEvents(); };
                 load();
                 Assert.Equal(saved, pg.View);
                 Assert.Equal(changes + 1, pg.Changes);

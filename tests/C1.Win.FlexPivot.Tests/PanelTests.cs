@@ -372,5 +372,21 @@ namespace C1.Win.FlexPivot.Tests
                 Assert.Null(id.Filter.ShowValues);
             });
         }
+
+        [Fact]
+        public void FieldTreeRebuildsItsNodesAndLeavesANodeWithoutAFieldAlone()
+        {
+            TestData.Ui(() =>
+            {
+                var tree = new C1FlexPivotFieldTreePanel().TreeView;
+                tree.DataSource = new[] { "a", "b" };
+                tree.DataSource = new[] { "c" };
+                tree.SelectedNode = Assert.Single(tree.Nodes.Cast<TreeNode>());
+                // a node whose item is no field has no check box: Space and a double-click pass it by
+                typeof(TreeView).GetMethod("OnKeyPress", Private).Invoke(tree, new object[] { new KeyPressEventArgs(' ') });
+                typeof(TreeView).GetMethod("OnDoubleClick", Private).Invoke(tree, new object[] { EventArgs.Empty });
+                Assert.Null(tree.SelectedNode.Tag);
+            });
+        }
     }
 }

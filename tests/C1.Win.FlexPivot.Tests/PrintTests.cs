@@ -239,7 +239,8 @@ namespace C1.Win.FlexPivot.Tests
                 string path = Path.Combine(Path.GetTempPath(), "PrintTests.xml");
                 doc.WriteXml(path);
                 var loaded = new C1FlexPivotPrintDocument();
-                loaded.ReadXml(path);
+                using (File.OpenRead(path))
+                    loaded.ReadXml(path);
                 File.Delete(path);
                 Assert.Equal(Xml(doc), Xml(loaded));
                 source.Dispose();

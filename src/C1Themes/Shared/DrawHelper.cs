@@ -170,9 +170,10 @@ namespace C1.Win.C1Themes.Shared
 							g.DrawImage(img, rcImage);
 						else
 						{
+							Image bmp = null;
 							if (img is Metafile)
 							{
-								img = new Bitmap(img);
+								img = bmp = new Bitmap(img);
 							}
 							// The Graphics.Clip getter returns a copy. Restoring it undoes
 							// IntersectClip, and the using block then disposes the saved copy.
@@ -182,6 +183,8 @@ namespace C1.Win.C1Themes.Shared
 								g.DrawImage(img, rcImage);
 								g.Clip = r;
 							}
+							// The bitmap made from a metafile is this call's own.
+							if (bmp != null) bmp.Dispose();
 						}
 					}
 					break;
