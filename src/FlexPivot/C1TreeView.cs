@@ -38,14 +38,13 @@ namespace C1.Win.FlexPivot
             set
             {
                 _dataSource = value;
+                Nodes.Clear();
 
                 if (_dataSource == null)
                 {
-                    Nodes.Clear();
                     return;
                 }
 
-                Nodes.Clear();
                 CreateNodes(Nodes, _dataSource);
             }
         }
