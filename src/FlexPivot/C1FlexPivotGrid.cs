@@ -183,8 +183,7 @@ namespace C1.Win.FlexPivot
                 DataTable table = pe.GetDataTable(false);
                 foreach (object o in pe.GetDetail(drv.Row, dc))
                 {
-                    DataRow row2 = pe.GetDataRow(table, o);
-                    table.Rows.Add(row2);
+                    table.Rows.Add(pe.GetDataRow(table, o));
                 }
                 return table;
             }
@@ -459,11 +458,11 @@ namespace C1.Win.FlexPivot
                 // shows.
                 e.Text = EMPTYCELL;
 
-                Image[] theImage = (Image[])_icons[field.KpiGraphics];
+                Image[] images = (Image[])_icons[field.KpiGraphics];
                 // The icon is picked by sign: negative uses index 0, zero uses index 1, positive
                 // uses index 2. An unknown graphics kind, or one without loaded images, gets no
                 // image.
-                e.Image = theImage == null ? null : data < 0 ? theImage[0] : data == 0 ? theImage[1] : theImage[2];
+                e.Image = images == null ? null : data < 0 ? images[0] : data == 0 ? images[1] : images[2];
                 
                 // The base drawing is run again so the cell is painted with the replaced text and
                 // image.
@@ -986,11 +985,11 @@ namespace C1.Win.FlexPivot
             this.Cols.Fixed = Math.Max(1, pivotEngine.RowFields.Count);
 
             //Set empty values in grid header cells
-            for (int c = 0; c < Rows.Fixed; c++)
+            for (int r = 0; r < Rows.Fixed; r++)
             {
-                for (int r = 0; r < Cols.Fixed; r++)
+                for (int c = 0; c < Cols.Fixed; c++)
                 {
-                    this.SetData(c, r, EMPTYCELL);
+                    this.SetData(r, c, EMPTYCELL);
                 }
             }
             // setting rowsFixed, colsFixed = 1  
@@ -1248,17 +1247,17 @@ namespace C1.Win.FlexPivot
                 maxRow--;
 
             // Now merge the co headers
-            for (int c = 0; c < this.Rows.Fixed; c++)
+            for (int r = 0; r < this.Rows.Fixed; r++)
             {
-                for (int r = this.Cols.Fixed; r < this.Cols.Count; r++)
+                for (int c = this.Cols.Fixed; c < this.Cols.Count; c++)
                 {
                     if (pivotEngine.PivotTable.Columns.Count == 0)
                         break;
-                    DataColumn dc = pivotEngine.PivotTable.Columns[r - this.Cols.Fixed];
+                    DataColumn dc = pivotEngine.PivotTable.Columns[c - this.Cols.Fixed];
                     bool isTotalColumn = totalColumns.ContainsKey(dc);
 
                     // Make sure we only merge inside row subtotals
-                    int mergedIndex = c > 0 ? MergedRanges.IndexOf(c - 1, r) : -1;
+                    int mergedIndex = r > 0 ? MergedRanges.IndexOf(r - 1, c) : -1;
                     CellRange mr = mergedIndex < 0 ? new CellRange() : MergedRanges[mergedIndex];
                     int c2 = mr.IsValid ? mr.c2 : this.Cols.Count - 1;
 
@@ -1267,14 +1266,14 @@ namespace C1.Win.FlexPivot
                     // Grand-total columns merge vertically through the header rows instead of
                     // sideways.
                     if (isTotalColumn)
-                        rg = GetVerticalRange(c, r, this.Rows.Count - 1);
+                        rg = GetVerticalRange(r, c, this.Rows.Count - 1);
                     else
-                        rg = GetHorizontalRange(c, r, (mr.IsValid || c == 0) ? c2 : r);
+                        rg = GetHorizontalRange(r, c, (mr.IsValid || r == 0) ? c2 : c);
 
                     // Single cell here means that this column is a vertical subtotal.
                     // Merge the column horizontally too. c1-35052
                     if (rg.IsSingleCell && isTotalColumn && pivotEngine.ValueFields.Count > 1)
-                        rg = GetHorizontalRange(c, r, this.Cols.Count - 1);
+                        rg = GetHorizontalRange(r, c, this.Cols.Count - 1);
 
                     if (!rg.IsSingleCell)
                     {
@@ -1283,7 +1282,7 @@ namespace C1.Win.FlexPivot
                         if (this.CollapsibleSubtotals &&
                             pivotEngine.ShowTotalsColumns == ShowTotals.Subtotals &&
                             rg.c1 != rg.c2 &&
-                            c < maxRow)
+                            r < maxRow)
                         {
                             if (RangeHasCollapsedCols(rg))
                                 rg.Image = _imgCollapsed;
@@ -1293,7 +1292,7 @@ namespace C1.Win.FlexPivot
 
                         MergedRanges.Add(rg);
                         // Continue after the merged span so its columns are not re-merged.
-                        r = rg.c2;
+                        c = rg.c2;
                     }
                 }
             }
@@ -1759,19 +1758,18 @@ namespace C1.Win.FlexPivot
             // _kpiTheme must be assigned before GetKpiImage runs, because the resource path is
             // built from it.
             _kpiTheme = kpiTheme;
-            C1FlexPivotGrid obj = this;
-            Hashtable hashtable = new Hashtable();
+            Hashtable icons = new Hashtable();
             // Each array holds the negative, zero and positive images in that order, matching the
             // index choice in OnOwnerDrawCell.
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.RoadSigns, new Image[] { GetKpiImage("kpi_roadsign1"), GetKpiImage("kpi_roadsign2"), GetKpiImage("kpi_roadsign3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.TrafficLights, new Image[] { GetKpiImage("kpi_trafficlight_1"), GetKpiImage("kpi_trafficlight_2"), GetKpiImage("kpi_trafficlight_3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.Cylinder, new Image[] { GetKpiImage("kpi_cylinder1"), GetKpiImage("kpi_cylinder2"), GetKpiImage("kpi_cylinder3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.VarianceArrow, new Image[] { GetKpiImage("kpi_variancearrow1"), GetKpiImage("kpi_variancearrow2"), GetKpiImage("kpi_variancearrow3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.Gauge, new Image[] { GetKpiImage("kpi_gauge1"), GetKpiImage("kpi_gauge2"), GetKpiImage("kpi_gauge3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.StandardArrow, new Image[] { GetKpiImage("kpi_standardarrow1"), GetKpiImage("kpi_standardarrow2"), GetKpiImage("kpi_standardarrow3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.StatusArrowAscending, new Image[] { GetKpiImage("kpi_statusarrowascending1"), GetKpiImage("kpi_statusarrowascending2"), GetKpiImage("kpi_statusarrowascending3") });
-            hashtable.Add(C1.PivotEngine.Internal.KpiGraphics.StatusArrowDescending, new Image[] { GetKpiImage("kpi_statusarrowdescending1"), GetKpiImage("kpi_statusarrowdescending2"), GetKpiImage("kpi_statusarrowdescending3") });
-            obj._icons = hashtable;
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.RoadSigns, new Image[] { GetKpiImage("kpi_roadsign1"), GetKpiImage("kpi_roadsign2"), GetKpiImage("kpi_roadsign3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.TrafficLights, new Image[] { GetKpiImage("kpi_trafficlight_1"), GetKpiImage("kpi_trafficlight_2"), GetKpiImage("kpi_trafficlight_3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.Cylinder, new Image[] { GetKpiImage("kpi_cylinder1"), GetKpiImage("kpi_cylinder2"), GetKpiImage("kpi_cylinder3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.VarianceArrow, new Image[] { GetKpiImage("kpi_variancearrow1"), GetKpiImage("kpi_variancearrow2"), GetKpiImage("kpi_variancearrow3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.Gauge, new Image[] { GetKpiImage("kpi_gauge1"), GetKpiImage("kpi_gauge2"), GetKpiImage("kpi_gauge3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.StandardArrow, new Image[] { GetKpiImage("kpi_standardarrow1"), GetKpiImage("kpi_standardarrow2"), GetKpiImage("kpi_standardarrow3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.StatusArrowAscending, new Image[] { GetKpiImage("kpi_statusarrowascending1"), GetKpiImage("kpi_statusarrowascending2"), GetKpiImage("kpi_statusarrowascending3") });
+            icons.Add(C1.PivotEngine.Internal.KpiGraphics.StatusArrowDescending, new Image[] { GetKpiImage("kpi_statusarrowdescending1"), GetKpiImage("kpi_statusarrowdescending2"), GetKpiImage("kpi_statusarrowdescending3") });
+            _icons = icons;
         }
 
         private Image GetKpiImage(string res)
