@@ -657,7 +657,7 @@ namespace C1.Win.FlexPivot
                 }
 
                 // split into 3 blocks: left, center, right
-                var a = content.Split('\t');
+                var parts = content.Split('\t');
 
                 // render in the graphics
                 var gr = e.Graphics;
@@ -665,23 +665,23 @@ namespace C1.Win.FlexPivot
                 // shared GenericTypographic instance.
                 var fmt = new StringFormat(StringFormat.GenericTypographic);
                 fmt.LineAlignment = StringAlignment.Center;
-                if (!string.IsNullOrEmpty(a[0]))
+                if (!string.IsNullOrEmpty(parts[0]))
                 {
                     fmt.Alignment = StringAlignment.Near;
-                    gr.DrawString(a[0], font, Brushes.Black, rc, fmt);
-                    height = Math.Max(height, (int)gr.MeasureString(a[0], font, rc.Width).Height);
+                    gr.DrawString(parts[0], font, Brushes.Black, rc, fmt);
+                    height = Math.Max(height, (int)gr.MeasureString(parts[0], font, rc.Width).Height);
                 }
-                if (a.Length > 1 && !string.IsNullOrEmpty(a[1]))
+                if (parts.Length > 1 && !string.IsNullOrEmpty(parts[1]))
                 {
                     fmt.Alignment = StringAlignment.Center;
-                    gr.DrawString(a[1], font, Brushes.Black, rc, fmt);
-                    height = Math.Max(height, (int)gr.MeasureString(a[1], font, rc.Width).Height);
+                    gr.DrawString(parts[1], font, Brushes.Black, rc, fmt);
+                    height = Math.Max(height, (int)gr.MeasureString(parts[1], font, rc.Width).Height);
                 }
-                if (a.Length > 2 && !string.IsNullOrEmpty(a[2]))
+                if (parts.Length > 2 && !string.IsNullOrEmpty(parts[2]))
                 {
                     fmt.Alignment = StringAlignment.Far;
-                    gr.DrawString(a[2], font, Brushes.Black, rc, fmt);
-                    height = Math.Max(height, (int)gr.MeasureString(a[2], font, rc.Width).Height);
+                    gr.DrawString(parts[2], font, Brushes.Black, rc, fmt);
+                    height = Math.Max(height, (int)gr.MeasureString(parts[2], font, rc.Width).Height);
                 }
                 fmt.Dispose();
             }

@@ -132,13 +132,13 @@ namespace C1.Win.FlexPivot
 			int height = rFixed == 0 ? 0 : rows[rFixed - 1].Bottom;
 
 			// page breaks
-			bool wToFit = (_options & PrintGridFlags.ZoomToFit) == 0 && (_options & PrintGridFlags.FitToPageWidth) == 0;
-			bool hToFit = (_options & PrintGridFlags.ZoomToFit) == 0;
+			bool breakCols = (_options & PrintGridFlags.ZoomToFit) == 0 && (_options & PrintGridFlags.FitToPageWidth) == 0;
+			bool breakRows = (_options & PrintGridFlags.ZoomToFit) == 0;
 			Rectangle rcZoom = GetZoomedPageSize(e);
 
 			_rowBreaks.Clear();
-			int lines = rFixed;
-			for (int rw = rFixed; hToFit && rw < rows.Count; rw++)
+			int pageStart = rFixed;
+			for (int rw = rFixed; breakRows && rw < rows.Count; rw++)
 			{
 				int h = rcZoom.Height;
 				// The first page of each column strip starts at FirstPageY, so it holds less
@@ -149,10 +149,10 @@ namespace C1.Win.FlexPivot
 				}
 				// At least one row always goes on a page even when it is taller than the page, so
 				// the loop cannot stall.
-				if (rw > lines && height + rows[rw].HeightDisplay > h)
+				if (rw > pageStart && height + rows[rw].HeightDisplay > h)
 				{
 					_rowBreaks.Add(rw - 1);
-					lines = rw;
+					pageStart = rw;
 					// Each new page repeats the fixed and frozen rows, so the running height
 					// restarts from their bottom.
 					height = (rFixed == 0 ? 0 : rows[rFixed - 1].Bottom);
@@ -161,7 +161,7 @@ namespace C1.Win.FlexPivot
 			}
 			// The last break is added only when a visible row remains, so trailing hidden rows do
 			// not produce a blank page.
-			for (int i = lines; i < rows.Count; i++)
+			for (int i = pageStart; i < rows.Count; i++)
 			{
 				if (rows[i].HeightDisplay > 0)
 				{
@@ -177,18 +177,18 @@ namespace C1.Win.FlexPivot
 			}
 
 			_colBreaks.Clear();
-			lines = cFixed;
-			for (int col = cFixed; wToFit && col < cols.Count; col++)
+			pageStart = cFixed;
+			for (int col = cFixed; breakCols && col < cols.Count; col++)
 			{
-				if (col > lines && width + cols[col].WidthDisplay > rcZoom.Width)
+				if (col > pageStart && width + cols[col].WidthDisplay > rcZoom.Width)
 				{
 					_colBreaks.Add(col - 1);
-					lines = col;
+					pageStart = col;
 					width = (cFixed == 0 ? 0 : cols[cFixed - 1].Right);
 				}
 				width += cols[col].WidthDisplay;
 			}
-			for (int i = lines; i < cols.Count; i++)
+			for (int i = pageStart; i < cols.Count; i++)
 			{
 				if (cols[i].WidthDisplay > 0)
 				{
@@ -269,14 +269,14 @@ namespace C1.Win.FlexPivot
 							int width = _flex.Cols[rg.c2].Width;
 							// The last column is given whatever page width remains after the
 							// earlier columns in the range and the fixed columns.
-							int au = rcZoom.Width;
-							au -= _flex.Cols[rg.c2].Left - _flex.Cols[rg.c1].Left;
-							if (_flex.Cols.Fixed > 0) au -= _flex.Cols[_flex.Cols.Fixed - 1].Right;
+							int availableWidth = rcZoom.Width;
+							availableWidth -= _flex.Cols[rg.c2].Left - _flex.Cols[rg.c1].Left;
+							if (_flex.Cols.Fixed > 0) availableWidth -= _flex.Cols[_flex.Cols.Fixed - 1].Right;
 							Image img = null;
 							try
 							{
 								_flex.BeginUpdate();
-								_flex.Cols[rg.c2].Width = au;
+								_flex.Cols[rg.c2].Width = availableWidth;
 								img = CreateImage(rg);
 							}
 							finally
