@@ -698,8 +698,7 @@ namespace C1.Win.FlexPivot
                     var key = pivot.GetPivotKey(row.Row);
                     if (key != null)
                     {
-                        string s = GetCaption(key);
-                        valLabels.Add(valLabels.Count, s);
+                        valLabels.Add(valLabels.Count, GetCaption(key));
                     }
                 }
             }

@@ -251,7 +251,7 @@ namespace C1.Win.FlexPivot
 
             // The filter image goes near the right edge at the row's top, about 20 pixels in from
             // the control width.
-            if (cubeField != null && (cubeField as C1.PivotEngine.PivotField).Filter.IsActive)
+            if (cubeField != null && cubeField.Filter.IsActive)
             {
                 Point pt = new Point();
                 pt.X = this.Width - _imageList.Images[5].Width - 20;

@@ -869,7 +869,7 @@ namespace C1.Win.FlexPivot
                     list.Reverse();
                 }
                 xAxis.DataSource = list;
-                xAxis.GroupProvider = new AxisGroupProvider(eng, xAxis.Chart as C1.Win.Chart.FlexChart, xAxis);
+                xAxis.GroupProvider = new AxisGroupProvider(eng, xAxis.Chart, xAxis);
                 xAxis.GroupSeparator = barChart ? C1.Chart.AxisGroupSeparator.Vertical : C1.Chart.AxisGroupSeparator.Horizontal;
             }
             else
