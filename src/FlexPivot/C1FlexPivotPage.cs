@@ -602,10 +602,10 @@ namespace C1.Win.FlexPivot
             // the event fires only when the saved view would actually differ. The first call
             // always fires because _lastViewDefinition starts out null. Each call costs a full XML
             // write of engine, document and chart.
-            string lastViewDefinition = ViewDefinition;
-            if (lastViewDefinition != _lastViewDefinition)
+            string viewDefinition = ViewDefinition;
+            if (viewDefinition != _lastViewDefinition)
             {
-                _lastViewDefinition = lastViewDefinition;
+                _lastViewDefinition = viewDefinition;
                 if (this.ViewDefinitionChanged != null)
                     this.ViewDefinitionChanged(this, e);
             }
@@ -1228,13 +1228,13 @@ namespace C1.Win.FlexPivot
                     {
                         if (!FlexPivotGrid.Selection.IsSingleCell)
                         {
-                            double x = FlexPivotGrid.Aggregate(AggregateEnum.Sum);
-                            if (x != 0)
+                            double sum = FlexPivotGrid.Aggregate(AggregateEnum.Sum);
+                            if (sum != 0)
                             {
                                 // The value field's format is applied only to numeric fields.
                                 // Otherwise the default double formatting is used.
                                 var format = C1.PivotEngine.Internal.Types.IsNumeric(eng.ValueField.Type) ? eng.ValueField.Format : null;
-                                s = s + string.Format(Strings.SelectionSum, x.ToString(format));
+                                s = s + string.Format(Strings.SelectionSum, sum.ToString(format));
                             }
                         }
                     }
